@@ -1,0 +1,46 @@
+using System;
+using System.Data;
+using System.Reflection;
+
+namespace Calibration
+{
+    class AceControl
+    {
+        private object rObject;
+        private Type rTypeAceControl;
+
+        public DataSet DS;
+        private PropertyInfo propDS;
+        public AceControl(object AceCtrl)
+        {
+            rObject = AceCtrl;
+            
+            LoadMemberInfo();
+        }
+
+        private void LoadMemberInfo()
+        {
+            try
+            {
+                Assembly Assembly;
+                Assembly = Assembly.LoadFrom("D:\\Ace\\Bin\\LogBin\\AceSample.dll");
+                rTypeAceControl = Assembly.GetType("AceSample.AceControl");
+
+                propDS = rTypeAceControl.GetProperty("DS");
+                // Reads DS from the supplied object through the type loaded above; GetProperty
+                // returns null when no public DS exists, which fails here and leaves DS null.
+                DS = (DataSet)propDS.GetValue(rObject, null);
+            }
+            catch (Exception ex)
+            {
+                // Any load or lookup failure only shows a message, so the constructor still
+                // returns with DS possibly null.
+                System.Windows.Forms.MessageBox.Show(ex.Message);
+            }
+        }
+
+        public void UpdateData()
+        {
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using renrato.Components.GR;
+using AGLogin;
+using System.Xml;
+
+namespace renrato.alroto.GR
+{
+	/// <summary>
+	/// Repapprireqsave_REXML 的摘要说明。
+	/// </summary>
+	public class repapprireqsaveReXML : System.Web.UI.Page
+	{
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			string XMLstr="";
+			XmlDocument doc = new XmlDocument() ;
+			doc.XmlResolver = null;
+			doc.Load(Request.InputStream);
+			XMLstr=VAgrreq.Saveitem(doc,(string)Session["DBStr"]);
+			Response.ContentType = "text/xml";
+			Response.Write(XMLstr);
+		}
+
+		#region Web 窗体设计器生成的代码
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// 设计器支持所需的方法 - 不要使用代码编辑器修改
+		/// 此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using System.Xml ;
+using renrato.Components.GR;
+
+namespace renrato.alroto.GR
+{
+	/// <summary>
+	/// Repapprireqzhuan 的摘要说明。
+	/// </summary>
+	public class repapprireqzhuan : System.Web.UI.Page
+	{
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			// 在此处放置用户代码以初始化页面
+			string strOpinion = "";
+			string fromthedate =Request.QueryString["dodate"];
+			string refno = Request.QueryString["refno"];
+			byte lstyle = System.Convert.ToByte(Request.QueryString["lstyle"]);
+
+			
+			XmlDocument doc = new XmlDocument();
+			doc.XmlResolver = null;
+			doc.Load(Request.InputStream);
+
+			strOpinion = VAgrreq.DoZhuan(doc.InnerXml, fromthedate, refno,lstyle, (string)Session["USERNO"], "arepapprireqi", (string)Session["DBStr"]);
+			Response.ContentType = "text/xml";
+			Response.Write(strOpinion);
+		}
+
+		#region Web 窗体设计器生成的代码
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: 该调用是 ASP.NET Web 窗体设计器所必需的。
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// 设计器支持所需的方法 - 不要使用代码编辑器修改
+		/// 此方法的内容。
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+
+		}
+		#endregion
+	}
+}

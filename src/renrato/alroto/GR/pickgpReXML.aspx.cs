@@ -1,0 +1,67 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using System.Xml;
+using System.Data.SqlClient;
+
+using System.Web.SessionState;
+using System.Web.Security;
+
+using renrato.Components.common;
+using renrato.Components.GR;
+
+namespace renrato.alroto.GR
+{
+	/// <summary>
+	/// Summary description for pickgpReXML.
+	/// </summary>
+	public class pickgpReXML : System.Web.UI.Page
+	{
+
+		#region XML 交易
+
+		/// <summary>
+		/// Takes the posted XML and returns the selection XML built by GetselXML for the session's
+		/// database.
+		/// </summary>
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			XmlDocument doc = new XmlDocument ();
+			// With no resolver, external entities and DTD references in the posted body are not
+			// fetched.
+			doc.XmlResolver = null;
+			doc.Load( Request.InputStream );
+
+			Response.ContentType = "text/xml";
+			// The XML declaration is written by hand, so the text returned must not contain one of
+			// its own.
+			Response.Write("<?xml version=\"1.0\" encoding=\"UTF-8\"?>");
+			Response.Write(VAgrsendXML.GetselXML(doc.InnerXml,(string) Session["DBStr"]));
+			
+			
+		}
+		#endregion
+		
+		#region Web Form Designer generated code
+		protected override void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}
