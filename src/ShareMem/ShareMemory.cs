@@ -13,6 +13,16 @@ namespace ShareMem
     {
         public short PerforationCount;   // 当前记录中穿孔个数
         public double RecordDepth;        // 记录深度
+        public uint OrigBufferMax;        // 原始数据环形缓冲区的字节数
+        public uint OrigRecordL;          // 一条原始记录的字节数
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+        public Int32[] RealOrigPtr;       // 各原始通道在记录中的字节偏移
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct POS_BUF
+    {
+        public uint WritePtr;             // 环形缓冲区的写入位置
     }
     
     [StructLayout(LayoutKind.Sequential, Pack =1)]

@@ -1,0 +1,16 @@
+#!/usr/bin/env bash
+# Installs what is missing (as root, Debian packages), builds everything and runs all the tests.
+set -euo pipefail
+cd "$(dirname "$0")"
+need=()
+for pkg in mono-complete xvfb imagemagick fonts-wqy-zenhei libsqlite3-0; do
+    dpkg -s "$pkg" >/dev/null 2>&1 || need+=("$pkg")
+done
+if [ ${#need[@]} -gt 0 ]; then
+    apt-get update -qq
+    DEBIAN_FRONTEND=noninteractive apt-get install -y -qq --no-install-recommends "${need[@]}" >/dev/null
+fi
+dotnet build Enterprise.slnx -nologo -v q
+runner=$(ls -d ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48)
+cd tests/bin/Debug
+mono "$runner/xunit.console.exe" Tests.dll -noshadow
