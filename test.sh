@@ -11,6 +11,14 @@ if [ ${#need[@]} -gt 0 ]; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y -qq --no-install-recommends "${need[@]}" >/dev/null
 fi
 dotnet build Enterprise.slnx -nologo -v q
+if [ -z "${DISPLAY:-}" ]; then
+    # The calibration window's tests need an X display.
+    Xvfb :91 -screen 0 1024x768x24 >/dev/null 2>&1 &
+    xvfb=$!
+    trap 'kill $xvfb' EXIT
+    export DISPLAY=:91
+    sleep 1
+fi
 runner=$(ls -d ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48)
 cd tests/bin/Debug
 mono "$runner/xunit.console.exe" Tests.dll -noshadow

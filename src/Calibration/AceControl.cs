@@ -23,7 +23,7 @@ namespace Calibration
             try
             {
                 Assembly Assembly;
-                Assembly = Assembly.LoadFrom("D:\\Ace\\Bin\\LogBin\\AceSample.dll");
+                Assembly = Assembly.LoadFrom("D:\\Ace\\Bin\\LogBin\\AceSample.dll".Replace('\\', System.IO.Path.DirectorySeparatorChar));
                 rTypeAceControl = Assembly.GetType("AceSample.AceControl");
 
                 propDS = rTypeAceControl.GetProperty("DS");

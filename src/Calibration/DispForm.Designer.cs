@@ -61,6 +61,7 @@ namespace Calibration
             this.labelCaliTip = new System.Windows.Forms.Label();
             this.buttonInputOK = new System.Windows.Forms.Button();
             this.buttonExit = new System.Windows.Forms.Button();
+            this.buttonDelete = new System.Windows.Forms.Button();
             this.groupBox4 = new System.Windows.Forms.GroupBox();
             this.radioJig = new System.Windows.Forms.RadioButton();
             this.radioBKG = new System.Windows.Forms.RadioButton();
@@ -117,6 +118,7 @@ namespace Calibration
             this.Ch1_High_V.ReadOnly = true;
             this.Ch1_High_V.Size = new System.Drawing.Size(63, 21);
             this.Ch1_High_V.TabIndex = 61;
+            this.Ch1_High_V.Leave += new System.EventHandler(this.textBoxText_Leave);
             // 
             // label12
             // 
@@ -177,6 +179,7 @@ namespace Calibration
             this.Ch1_Low_V.ReadOnly = true;
             this.Ch1_Low_V.Size = new System.Drawing.Size(63, 21);
             this.Ch1_Low_V.TabIndex = 4;
+            this.Ch1_Low_V.Leave += new System.EventHandler(this.textBoxText_Leave);
             // 
             // labelCv1Cali
             // 
@@ -207,6 +210,7 @@ namespace Calibration
             this.Ch1_Std_High.Size = new System.Drawing.Size(72, 21);
             this.Ch1_Std_High.TabIndex = 26;
             this.Ch1_Std_High.Text = "120";
+            this.Ch1_Std_High.Leave += new System.EventHandler(this.textBoxText_Leave);
             // 
             // label19
             // 
@@ -495,6 +499,17 @@ namespace Calibration
             this.buttonExit.UseVisualStyleBackColor = true;
             this.buttonExit.Click += new System.EventHandler(this.buttonExit_Click);
             // 
+            // buttonDelete
+            // 
+            this.buttonDelete.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this.buttonDelete.Location = new System.Drawing.Point(595, 319);
+            this.buttonDelete.Name = "buttonDelete";
+            this.buttonDelete.Size = new System.Drawing.Size(54, 23);
+            this.buttonDelete.TabIndex = 64;
+            this.buttonDelete.Text = "删除";
+            this.buttonDelete.UseVisualStyleBackColor = true;
+            this.buttonDelete.Click += new System.EventHandler(this.buttonDelete_Click);
+            // 
             // groupBox4
             // 
             this.groupBox4.Controls.Add(this.radioJig);
@@ -546,6 +561,7 @@ namespace Calibration
             this.Controls.Add(this.groupBox1);
             this.Controls.Add(this.groupBox4);
             this.Controls.Add(this.buttonExit);
+            this.Controls.Add(this.buttonDelete);
             this.Controls.Add(this.labelCaliTip);
             this.Controls.Add(this.textBoxCh1Disp);
             this.Controls.Add(this.numericUpDown1);

@@ -67,6 +67,7 @@ namespace Calibration
         private System.Windows.Forms.ToolStripMenuItem MenuItemPrintCurrent;
         private System.Windows.Forms.ToolStripMenuItem MenuItemPrintALL;
         private System.Windows.Forms.Button buttonExit;
+        private System.Windows.Forms.Button buttonDelete;
         private System.Windows.Forms.GroupBox groupBox4;
         private System.Windows.Forms.RadioButton radioBKG;
         private System.Windows.Forms.RadioButton radioJig;
@@ -94,7 +95,7 @@ namespace Calibration
         int nSecond;
         String CaliFilePath;
         String CaliFileName;
-        String BootDir = @"D:\Ace\Cali\";
+        String BootDir = @"D:\Ace\Cali\".Replace('\\', System.IO.Path.DirectorySeparatorChar);
         AceControl AceCtrl;
 
         bool Successed = true;
@@ -102,7 +103,7 @@ namespace Calibration
         #region 刻度计算模块
         Color CaliTipForeColor;
         String OldCaliTip = "";
-        string CaliDllDir = @"D:\Ace\Bin\CaliDll\";
+        string CaliDllDir = @"D:\Ace\Bin\CaliDll\".Replace('\\', System.IO.Path.DirectorySeparatorChar);
         string CaliReportDll = "CaliReport.dll";
         private MethodInfo Method_Print_Cali_Report;
         private Type rTypeCaliReport;
@@ -121,7 +122,7 @@ namespace Calibration
 		private void GrForm_Load(object sender, System.EventArgs e)
 		{
             int i;
-            CaliFilePath = BootDir + "GR\\";
+            CaliFilePath = BootDir + "GR" + System.IO.Path.DirectorySeparatorChar;
             System.IO.DirectoryInfo dir;
 
             dir = new System.IO.DirectoryInfo(CaliFilePath);
@@ -591,7 +592,7 @@ namespace Calibration
         {
             // 保存刻度数据时，按了保存后需要得到碘度架种类 和 当前刻度类型
             Cali.type = (CaliType)comboBoxCalitype.SelectedIndex;
-            SaveCaliFile();
+            if (!SaveCaliFile()) return;
             if (AceCtrl != null)
             {
                 // Only calibration types that produce K and B update the curve coefficients; check
@@ -608,7 +609,7 @@ namespace Calibration
             }
         }
 
-        private void SaveCaliFile()
+        private bool SaveCaliFile()
         {
             
             // One file per tool and source pair, named "<tool>&<source>.cali"; LoadCaliFile,
@@ -632,9 +633,9 @@ namespace Calibration
                     // written without asking.
                     if (System.Windows.Forms.MessageBox.Show(CaliFileName + "已经存在，是否覆盖?", "覆盖提示", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.No)
                     {
-                        // Declining returns only from SaveCaliFile; buttonSave_Click still copies
-                        // K and B into the curve table and raises SaveCaliData.
-                        return;
+                        // Declining saves nothing: buttonSave_Click then leaves the curve table
+                        // and SaveCaliData alone.
+                        return false;
                     }
                 }
 
@@ -648,6 +649,7 @@ namespace Calibration
                 Cali.SaveTable(Cali.type);
                 Cali.CloseConnect();
             }
+            return true;
         }
 
         private void buttonDelete_Click(object sender, EventArgs e)
