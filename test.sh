@@ -2,8 +2,9 @@
 # Installs what is missing (as root, Debian packages), builds everything and runs all the tests.
 set -euo pipefail
 cd "$(dirname "$0")"
+root=$(pwd)
 need=()
-for pkg in mono-complete xvfb imagemagick fonts-wqy-zenhei libsqlite3-0; do
+for pkg in mono-complete xvfb imagemagick fonts-wqy-zenhei libsqlite3-0 postgresql-15; do
     dpkg -s "$pkg" >/dev/null 2>&1 || need+=("$pkg")
 done
 if [ ${#need[@]} -gt 0 ]; then
@@ -11,14 +12,18 @@ if [ ${#need[@]} -gt 0 ]; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y -qq --no-install-recommends "${need[@]}" >/dev/null
 fi
 dotnet build Enterprise.slnx -nologo -v q
+# The GR module's tests need its database: PostgreSQL and the SQL Server stand-in.
+stubs/SqlServer/start-db.sh
+cleanup() { "$root/stubs/SqlServer/start-db.sh" stop; }
 if [ -z "${DISPLAY:-}" ]; then
     # The calibration window's tests need an X display.
     Xvfb :91 -screen 0 1024x768x24 >/dev/null 2>&1 &
     xvfb=$!
-    trap 'kill $xvfb' EXIT
+    cleanup() { "$root/stubs/SqlServer/start-db.sh" stop; kill $xvfb 2>/dev/null || true; }
     export DISPLAY=:91
     sleep 1
 fi
+trap cleanup EXIT
 runner=$(ls -d ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48)
 cd tests/bin/Debug
 mono "$runner/xunit.console.exe" Tests.dll -noshadow
