@@ -9,7 +9,7 @@ create table arepapph (
   lasteditdt datetime default getdate(), curcode nvarchar(10), remark nvarchar(500), dook bit not null default 0,
   zhuanno nvarchar(20) default '')
 GO
-create table arepapphist (repappfno nvarchar(20), histdt datetime default getdate(), userno nvarchar(20), remark nvarchar(500))
+create table arepapphist (repappfno nvarchar(20), funcno nvarchar(30), editmode nvarchar(2), dook bit, dotype nvarchar(30), histdt datetime default getdate())
 GO
 create table arepappi (
   seqno uniqueidentifier not null primary key default newid(), repappfno nvarchar(20), orefno nvarchar(20), osortno nvarchar(10),
@@ -30,7 +30,7 @@ create table arepapprih (
   osum float default 0, otax float default 0, otot float default 0, otaxchg float default 0, taxtype nvarchar(10),
   excrate float default 1, histno nvarchar(20), dook bit not null default 0, duedate datetime)
 GO
-create table arepapprihist (repapprino nvarchar(20), histdt datetime default getdate(), userno nvarchar(20), remark nvarchar(500))
+create table arepapprihist (repapprino nvarchar(20), funcno nvarchar(30), editmode nvarchar(2), dook bit, dotype nvarchar(30), histdt datetime default getdate())
 GO
 create table arepapprii (
   seqno uniqueidentifier not null primary key default newid(), repapprino nvarchar(20), orefno nvarchar(20), osortno nvarchar(10),
@@ -97,7 +97,7 @@ create table arepappsendh (
   createdt datetime default getdate(), lasteditby nvarchar(20), lasteditdt datetime default getdate(), volno nvarchar(20),
   ptaxchg float default 0, dook bit not null default 0, cpno nvarchar(30) default '')
 GO
-create table arepappsendhist (repapposno nvarchar(20), histdt datetime default getdate(), userno nvarchar(20), remark nvarchar(500))
+create table arepappsendhist (repapposno nvarchar(20), funcno nvarchar(30), editmode nvarchar(2), dook bit, dotype nvarchar(30), histdt datetime default getdate())
 GO
 create table arepappsendi (
   seqno uniqueidentifier not null primary key default newid(), oseqno varchar(38), osortno nvarchar(10), repapposno nvarchar(20),
@@ -175,6 +175,8 @@ create table apdreqmath (
   createdt datetime default getdate(), lasteditby nvarchar(20), lasteditdt datetime default getdate(), reqtype nvarchar(10),
   dook bit not null default 0)
 GO
+create table apdreqmathist (reqmat_no nvarchar(20), funcno nvarchar(30), editmode nvarchar(2), dook bit, dotype nvarchar(30), histdt datetime default getdate())
+GO
 create table apdreqmati (
   seqno uniqueidentifier not null primary key default newid(), reqmat_no nvarchar(20), compid nvarchar(20), partno nvarchar(30),
   partdesc nvarchar(200), ppartno nvarchar(30), lev int default 1, reqqty float default 0, oprice float default 0, batno nvarchar(30),
@@ -194,6 +196,30 @@ create table abxjhpartno (
   seqno uniqueidentifier not null primary key default newid(), oseqno varchar(38), odno nvarchar(20), partno nvarchar(30),
   cpartno nvarchar(30), qty float default 0, unit nvarchar(10), createby nvarchar(20), createdt datetime default getdate())
 GO
+create table apdprodh (
+  pdno nvarchar(20) not null primary key, pdref nvarchar(50), dodt datetime, duedt datetime, vendno nvarchar(20), curcode nvarchar(10),
+  excrate float default 1, osum float default 0, psum float default 0, otot float default 0, ptot float default 0,
+  createby nvarchar(20), createdt datetime default getdate(), lasteditby nvarchar(20), lasteditdt datetime default getdate(),
+  dook bit not null default 0)
+GO
+create table apdprodi (
+  seqno uniqueidentifier not null primary key default newid(), pdno nvarchar(20), sortno int, partno nvarchar(30),
+  partdesc nvarchar(200), pdqty float default 0, unit nvarchar(10), unitrate float default 1, oprice float default 0,
+  osum float default 0, psum float default 0, duedt datetime, orefno nvarchar(20), oreftype nvarchar(20),
+  reqmatseqno varchar(38), createby nvarchar(20), createdt datetime default getdate())
+GO
+create table apupurh (
+  puno nvarchar(20) not null primary key, puref nvarchar(50), dodt datetime, duedt datetime, vendno nvarchar(20), curcode nvarchar(10),
+  excrate float default 1, osum float default 0, psum float default 0, otot float default 0, ptot float default 0,
+  putype nvarchar(10), pufrom nvarchar(10), createby nvarchar(20), createdt datetime default getdate(), lasteditby nvarchar(20),
+  lasteditdt datetime default getdate(), dook bit not null default 0)
+GO
+create table apupuri (
+  seqno uniqueidentifier not null primary key default newid(), puno nvarchar(20), sortno int, partno nvarchar(30),
+  partdesc nvarchar(200), qty float default 0, unit nvarchar(10), unitrate float default 1, oprice float default 0,
+  osum float default 0, psum float default 0, duedate datetime, tovendno nvarchar(20), orefno nvarchar(20), oreftype nvarchar(20),
+  reqmatseqno varchar(38), createby nvarchar(20), createdt datetime default getdate())
+GO
 create table aotsendh (otsendno nvarchar(20) not null primary key, dodt datetime, excrate float default 1)
 GO
 create table aotsendi (
@@ -204,6 +230,17 @@ create table asyalert (
   seqno uniqueidentifier not null primary key default newid(), refno nvarchar(30), funcno nvarchar(30), reffld nvarchar(30),
   dotype nvarchar(30), refby nvarchar(20), refcreateby nvarchar(20), remark nvarchar(500), createdt datetime default getdate())
 GO
+-- document numbers: the last running number per key and day
+create table asyseqno (seqkey nvarchar(40) not null, seqdate nvarchar(8) not null, lastno int not null, primary key (seqkey, seqdate))
+GO
+-- the steps of each function's approval flow; a function without steps confirms its documents at once
+create table asyflowstep (funcno nvarchar(30) not null, stepno int not null, dotype nvarchar(30), primary key (funcno, stepno))
+GO
+-- what the portal shows of the documents
+create table abieip (
+  refno nvarchar(30) not null, funcno nvarchar(30) not null, status nvarchar(10), remark nvarchar(500),
+  createdt datetime default getdate(), lasteditdt datetime default getdate(), primary key (refno, funcno))
+GO
 create table asydellog (
   seqno uniqueidentifier not null primary key default newid(), refno nvarchar(30), funcno nvarchar(30), userno nvarchar(20),
   remark nvarchar(500), createdt datetime default getdate())
@@ -211,6 +248,14 @@ GO
 create table asycomppara1 (inouttocp bit not null default 0, recvouacno nvarchar(20), outtaxacno nvarchar(20))
 GO
 create table asycomppara2 (odbatnolike int default 1, outqtyover bit not null default 0, outpriceover bit not null default 0, outqtyoversto bit not null default 0)
+GO
+create table aaccur (curcode nvarchar(10) not null primary key, curdesc nvarchar(50), excrate float default 1, isbase bit not null default 0)
+GO
+create table aacvol (volno nvarchar(20) not null primary key, voldesc nvarchar(50))
+GO
+create table aacvoluser (volno nvarchar(20) not null, userno nvarchar(20) not null, primary key (volno, userno))
+GO
+create table aottax (taxtype nvarchar(10) not null primary key, taxdesc nvarchar(50), taxrate float default 0)
 GO
 create table aaccpp (
   cpno nvarchar(30) not null primary key, volno nvarchar(20), custno nvarchar(20), curtype int, dodt datetime,
@@ -344,5 +389,9 @@ GO
 -- ---- the rows the screens need before anything is entered ----
 insert into asycomppara1 (inouttocp, recvouacno, outtaxacno) values (0, '1122', '2221')
 GO
-insert into asycomppara2 (odbatnolike, outqtyover, outpriceover, outqtyoversto) values (1, 0, 0, 0)
+-- batch numbers: the approval number and the line number (odbatnolike 3)
+insert into asycomppara2 (odbatnolike, outqtyover, outpriceover, outqtyoversto) values (3, 0, 0, 0)
+GO
+-- the company's base currency
+insert into aaccur (curcode, curdesc, excrate, isbase) values ('RMB', N'人民币', 1, 1)
 GO
