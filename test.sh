@@ -4,7 +4,8 @@ set -euo pipefail
 cd "$(dirname "$0")"
 root=$(pwd)
 need=()
-for pkg in mono-complete xvfb imagemagick fonts-wqy-zenhei libsqlite3-0 postgresql-15; do
+for pkg in mono-complete xvfb imagemagick fonts-wqy-zenhei libsqlite3-0 postgresql-15 \
+    mono-fastcgi-server4 nginx-light curl; do
     dpkg -s "$pkg" >/dev/null 2>&1 || need+=("$pkg")
 done
 if [ ${#need[@]} -gt 0 ]; then
@@ -12,14 +13,14 @@ if [ ${#need[@]} -gt 0 ]; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y -qq --no-install-recommends "${need[@]}" >/dev/null
 fi
 dotnet build Enterprise.slnx -nologo -v q
-# The GR module's tests need its database: PostgreSQL and the SQL Server stand-in.
-stubs/SqlServer/start-db.sh
-cleanup() { "$root/stubs/SqlServer/start-db.sh" stop; }
+# The GR module's tests need the module started: its database and the web application.
+./start-renrato.sh
+cleanup() { "$root/start-renrato.sh" stop; }
 if [ -z "${DISPLAY:-}" ]; then
     # The calibration window's tests need an X display.
     Xvfb :91 -screen 0 1024x768x24 >/dev/null 2>&1 &
     xvfb=$!
-    cleanup() { "$root/stubs/SqlServer/start-db.sh" stop; kill $xvfb 2>/dev/null || true; }
+    cleanup() { "$root/start-renrato.sh" stop; kill $xvfb 2>/dev/null || true; }
     export DISPLAY=:91
     sleep 1
 fi

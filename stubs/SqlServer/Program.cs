@@ -37,6 +37,9 @@ namespace SqlServerStandIn
             ConnectionString = pg + ";Database=" + database + ";Pooling=false";
             string script = File.ReadAllText(options["--script"]);
 
+            // The port is taken first, so a second instance fails before it touches the database.
+            var listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
             bool fresh = !options.ContainsKey("--keep");
             using (var admin = new NpgsqlConnection(pg + ";Database=postgres;Pooling=false"))
             {
@@ -48,8 +51,6 @@ namespace SqlServerStandIn
             }
             LoadScript(script, fresh);
 
-            var listener = new TcpListener(IPAddress.Loopback, port);
-            listener.Start();
             Console.WriteLine("SQL Server stand-in listening on 127.0.0.1," + port + " (database " + database + ")");
             while (true)
             {

@@ -21,6 +21,10 @@ if [ "${1:-}" = stop ]; then
     exit 0
 fi
 
+if [ -f "$dir/standin.pid" ] && kill -0 "$(cat "$dir/standin.pid")" 2>/dev/null; then
+    echo "SQL Server stand-in already running (log $dir/standin.log)"
+    exit 0
+fi
 mkdir -p "$dir"
 [ "$(id -u)" = 0 ] && chown postgres "$dir"
 if [ ! -f "$dir/data/PG_VERSION" ]; then

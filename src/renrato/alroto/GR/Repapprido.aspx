@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Codebehind="Repapprido.aspx.cs" AutoEventWireup="false" Inherits="renrato.alroto.GR.repapprido" %>

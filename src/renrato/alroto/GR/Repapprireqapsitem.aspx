@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Codebehind="Repapprireqapsitem.aspx.cs" AutoEventWireup="false" Inherits="renrato.alroto.GR.repapprireqapsitem" %>

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Codebehind="Repapprireqitem.aspx.cs" AutoEventWireup="false" Inherits="renrato.alroto.GR.repapprireqitem" %>

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Codebehind="Repapprireqsave.aspx.cs" AutoEventWireup="false" Inherits="renrato.alroto.GR.repapprireqsave" %>

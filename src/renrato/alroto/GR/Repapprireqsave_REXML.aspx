@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Codebehind="Repapprireqsave_REXML.aspx.cs" AutoEventWireup="false" Inherits="renrato.alroto.GR.repapprireqsaveReXML" %>

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Codebehind="Repapprireqst.aspx.cs" AutoEventWireup="false" Inherits="renrato.alroto.GR.repapprireqst" %>

@@ -1,0 +1,16 @@
+<%@ Page Language="C#" Codebehind="pickresaps.aspx.cs" AutoEventWireup="false" Inherits="renrato.alroto.GR.pickresaps" %>
+<!DOCTYPE html>
+<html>
+<head><meta charset="utf-8" /><title><%= Tags["pickresaps"] %></title></head>
+<body>
+<h1><%= Tags["pickresaps"] %></h1>
+<form id="Form1" method="post">
+<input type="hidden" id="partno" value="<%= Server.HtmlEncode(partno) %>" />
+<input type="hidden" id="ppartno" value="<%= Server.HtmlEncode(ppartno) %>" />
+<input type="hidden" id="seqno" value="<%= Server.HtmlEncode(seqno) %>" />
+<input type="hidden" id="odno" value="<%= Server.HtmlEncode(odno) %>" />
+<input type="hidden" id="flowtype" value="<%= Server.HtmlEncode(flowtype) %>" />
+<input type="hidden" id="leditmode" value="<%= Server.HtmlEncode(leditmode) %>" />
+</form>
+</body>
+</html>

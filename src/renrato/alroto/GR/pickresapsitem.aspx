@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Codebehind="pickresapsitem.aspx.cs" AutoEventWireup="false" Inherits="renrato.alroto.GR.pickresapsitem" %>
