@@ -50,6 +50,17 @@ namespace SqlServerStandIn
                 if (fresh) new NpgsqlCommand("CREATE DATABASE \"" + database + "\"", admin).ExecuteNonQuery();
             }
             LoadScript(script, fresh);
+            using (var conn = new NpgsqlConnection(ConnectionString))
+            {
+                conn.Open();
+                using var reader = new NpgsqlCommand("SELECT table_name, column_name, data_type FROM information_schema.columns WHERE table_schema = 'public'", conn).ExecuteReader();
+                while (reader.Read())
+                {
+                    if (!TSql.Columns.TryGetValue(reader.GetString(0), out var columns))
+                        TSql.Columns[reader.GetString(0)] = columns = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                    columns[reader.GetString(1)] = reader.GetString(2);
+                }
+            }
 
             Console.WriteLine("SQL Server stand-in listening on 127.0.0.1," + port + " (database " + database + ")");
             while (true)

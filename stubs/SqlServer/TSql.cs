@@ -190,13 +190,82 @@ namespace SqlServerStandIn
             t.InsertRange(from, Tokenize(text));
         }
 
-        /// <summary>Rewrites one T-SQL statement into PostgreSQL.</summary>
-        public static string Rewrite(List<Token> source)
+        /// <summary>The columns of the database's tables and their PostgreSQL types, by table.</summary>
+        public static Dictionary<string, Dictionary<string, string>> Columns = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>What SQL Server makes of an empty string in a column of this type.</summary>
+        static string Blank(string type)
+        {
+            switch (type)
+            {
+                case "timestamp without time zone": return "'1900-01-01'";
+                case "boolean": return "false";
+                case "double precision": case "integer": case "smallint": case "bigint": case "numeric": case "real": return "0";
+                default: return null;
+            }
+        }
+
+        /// <summary>An empty string, or a parameter whose value is one, written into a column that
+        /// is not text becomes that type's empty value, as SQL Server converts it.</summary>
+        static void FillBlank(List<Token> t, int at, Dictionary<string, string> columns, string column, ISet<string> emptyParams)
+        {
+            string type;
+            if (columns == null || !columns.TryGetValue(column, out type) || Blank(type) == null) return;
+            bool blank = t[at].Kind == Kind.String && t[at].Text == "''"
+                || t[at].Kind == Kind.Param && emptyParams != null && emptyParams.Contains(t[at].Text.Substring(1));
+            if (blank) t[at] = new Token(Kind.Word, Blank(type));
+        }
+
+        static void FillBlanks(List<Token> t, ISet<string> emptyParams)
+        {
+            Dictionary<string, string> columns;
+            for (int i = 0; i < t.Count; i++)
+            {
+                if (t[i].Is("insert"))
+                {
+                    int name = Next(t, i);
+                    if (name < t.Count && t[name].Is("into")) name = Next(t, name);
+                    int open = Next(t, name);
+                    if (open >= t.Count || t[open].Kind != Kind.Open || !Columns.TryGetValue(t[name].Text, out columns)) continue;
+                    int close = Closing(t, open);
+                    int values = Next(t, close - 1);
+                    if (values >= t.Count || !t[values].Is("values")) continue;
+                    int vopen = Next(t, values);
+                    var cols = Items(t, open + 1, close - 1);
+                    var vals = Items(t, vopen + 1, Closing(t, vopen) - 1);
+                    for (int j = 0; j < cols.Count && j < vals.Count; j++)
+                    {
+                        int c = Next(t, cols[j].Item1 - 1), v = Next(t, vals[j].Item1 - 1);
+                        if (Next(t, v) >= vals[j].Item2) FillBlank(t, v, columns, t[c].Text, emptyParams);
+                    }
+                }
+                else if (t[i].Is("update"))
+                {
+                    int name = Next(t, i);
+                    int set = Next(t, name);
+                    if (set >= t.Count || !t[set].Is("set") || !Columns.TryGetValue(t[name].Text, out columns)) continue;
+                    int end = ClauseEnd(t, set + 1, new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "from", "where" });
+                    foreach (var item in Items(t, set + 1, end))
+                    {
+                        int c = Next(t, item.Item1 - 1);
+                        int eq = Next(t, c);
+                        if (eq < item.Item2 && t[eq].Text == ".") { c = Next(t, eq); eq = Next(t, c); }
+                        int v = Next(t, eq);
+                        if (eq < item.Item2 && t[eq].Text == "=" && v < item.Item2 && Next(t, v) >= item.Item2) FillBlank(t, v, columns, t[c].Text, emptyParams);
+                    }
+                }
+            }
+        }
+
+        /// <summary>Rewrites one T-SQL statement into PostgreSQL; emptyParams names the parameters
+        /// whose value is an empty string.</summary>
+        public static string Rewrite(List<Token> source, ISet<string> emptyParams = null)
         {
             var t = new List<Token>(source);
             // dbo.name is name.
             for (int i = 0; i + 1 < t.Count; i++)
                 if (t[i].Is("dbo") && t[i + 1].Text == ".") t.RemoveRange(i, 2);
+            FillBlanks(t, emptyParams);
             for (int i = 0; i < t.Count; i++)
             {
                 if (t[i].Kind != Kind.Word) continue;

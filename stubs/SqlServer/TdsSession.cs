@@ -179,7 +179,7 @@ namespace SqlServerStandIn
         {
             int start = SkipHeaders(message);
             string sql = Encoding.Unicode.GetString(message, start, message.Length - start);
-            var statements = TSql.Statements(TSql.Tokenize(sql)).Select(TSql.Rewrite).ToList();
+            var statements = TSql.Statements(TSql.Tokenize(sql)).Select(s => TSql.Rewrite(s)).ToList();
             bool ok = Execute(statements, new List<NpgsqlParameter>(), 0xFD);
             if (ok) Done(0xFD, 0, 0, 0);
         }
@@ -245,8 +245,13 @@ namespace SqlServerStandIn
                 var parameters = new List<NpgsqlParameter>();
                 if (proc == "#10" || proc.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
                 {
-                    statements = TSql.Statements(TSql.Tokenize((string)values[0])).Select(TSql.Rewrite).ToList();
-                    for (int i = 2; i < values.Count; i++) parameters.Add(Parameter(names[i], values[i]));
+                    var empty = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                    for (int i = 2; i < values.Count; i++)
+                    {
+                        parameters.Add(Parameter(names[i], values[i]));
+                        if (values[i] is string text && text.Length == 0) empty.Add(names[i]);
+                    }
+                    statements = TSql.Statements(TSql.Tokenize((string)values[0])).Select(s => TSql.Rewrite(s, empty)).ToList();
                 }
                 else if (Program.Procedures.TryGetValue(proc, out Procedure p))
                 {

@@ -323,7 +323,8 @@ GO
 
 -- ---- stored procedures ----
 -- Rebuilds the requirement worklist from the material lines of the confirmed approvals whose
--- numbers and parts lie in the ranges given (an empty bound is open).
+-- numbers and parts lie in the ranges given (an empty bound is open); each worklist line points
+-- back at its approval line (oseqno) and takes the routing steps of its material line.
 create procedure arepapprireq_sp @sto nvarchar(20), @sodno nvarchar(20), @eodno nvarchar(20), @spartno nvarchar(30),
   @epartno nvarchar(30), @userno nvarchar(20), @other nvarchar(50)
 as
@@ -333,7 +334,7 @@ begin
     shiptono, vendno, duedt, odno, oseqno, osortno, routetype, remark, createby, lasteditby, puprice, tuprice, dayqty,
     persum, fysum, devsum, othsum, ifapsset, sizes)
   select @sto, r.cpartno, r.partdesc, r.partno, r.lev, r.qty * i.qty, r.price, i.batno, r.curcode, r.exrate, r.unit, r.unitrate,
-    r.shiptono, r.vendno, i.duedate, i.repapprino, '{' + convert(varchar(38), r.seqno) + '}', convert(varchar(10), i.sortno),
+    r.shiptono, r.vendno, i.duedate, i.repapprino, '{' + convert(varchar(38), i.seqno) + '}', convert(varchar(10), i.sortno),
     r.routetype, r.remark, @userno, @userno, r.puprice,
     case when r.routetype = '' then 9 else 1 end, r.dayqty, r.persum, r.fysum, r.devsum, r.othsum, r.ifapsset, r.sizes
   from arepapprires r
@@ -344,7 +345,9 @@ begin
     and (@spartno = '' or i.partno >= @spartno) and (@epartno = '' or i.partno <= @epartno);
   insert into arepapprireqiaps (oseqno, cpartno, partno, sortno, macno, psnum)
   select '{' + convert(varchar(38), q.seqno) + '}', a.cpartno, a.partno, a.sortno, a.macno, a.psnum
-  from arepapprireqi q inner join arepappriresaps a on a.oseqno = q.oseqno;
+  from arepapprireqi q
+  inner join arepapprires r on r.oseqno = q.oseqno and r.cpartno = q.partno and r.partno = q.ppartno
+  inner join arepappriresaps a on a.oseqno = '{' + convert(varchar(38), r.seqno) + '}';
 end
 GO
 -- Expands the bill of materials of a part into the approval line's materials.
@@ -361,7 +364,8 @@ begin
   update arepapprii set openbom = 1 where '{' + convert(varchar(38), seqno) + '}' = @oseqno;
 end
 GO
--- Numbers the boxes of an order's items of one box type, from the start number on, one box a piece.
+-- Numbers the boxes of the items of one box type, from the start number on, one box a piece: of a
+-- sales order, or of a repair approval (the repair module's order).
 create procedure aodorderBox_SP @odno nvarchar(20), @startno int, @boxtype nvarchar(20)
 as
 begin
@@ -371,6 +375,12 @@ begin
       where p.odno = aodorderi.odno and p.boxtype = aodorderi.boxtype and p.sortno < aodorderi.sortno), 0)),
     lasteditdt = getdate()
   where odno = @odno and boxtype = @boxtype;
+  update arepapprii set sboxno = convert(varchar(20), @startno + coalesce((select sum(p.qty) from arepapprii p
+      where p.repapprino = arepapprii.repapprino and p.boxtype = arepapprii.boxtype and p.sortno < arepapprii.sortno), 0)),
+    eboxno = convert(varchar(20), @startno - 1 + qty + coalesce((select sum(p.qty) from arepapprii p
+      where p.repapprino = arepapprii.repapprino and p.boxtype = arepapprii.boxtype and p.sortno < arepapprii.sortno), 0)),
+    lasteditdt = getdate()
+  where repapprino = @odno and boxtype = @boxtype;
 end
 GO
 -- Writes the planned parts of the approval's material lines.
@@ -387,7 +397,8 @@ end
 GO
 
 -- ---- the rows the screens need before anything is entered ----
-insert into asycomppara1 (inouttocp, recvouacno, outtaxacno) values (0, '1122', '2221')
+-- shipments post receivable vouchers (inouttocp 1) to these accounts
+insert into asycomppara1 (inouttocp, recvouacno, outtaxacno) values (1, '1122', '2221')
 GO
 -- batch numbers: the approval number and the line number (odbatnolike 3)
 insert into asycomppara2 (odbatnolike, outqtyover, outpriceover, outqtyoversto) values (3, 0, 0, 0)

@@ -195,10 +195,7 @@ namespace renrato.Components.GR
 	    {
 		    string sql = "";
             string seqno = "";
-            XmlNamespaceManager NSmgr = new XmlNamespaceManager(lDom.NameTable);
-            // Only the z prefix is added here; rs is assumed to be resolved by the document's own
-            // declarations for the XPath below.
-            NSmgr.AddNamespace("z", "#RowsetSchema");
+            XmlNamespaceManager NSmgr = ConvertXml.getNamespaceManager_rsz(lDom.NameTable);
             SqlCommand cmd = SqlHelper.GetTranCommand1(DBStr);
             try
             {
@@ -268,8 +265,7 @@ namespace renrato.Components.GR
         {
             string sql = "";
             string seqno = "";
-            XmlNamespaceManager NSmgr = new XmlNamespaceManager(lDom.NameTable);
-            NSmgr.AddNamespace("z", "#RowsetSchema");
+            XmlNamespaceManager NSmgr = ConvertXml.getNamespaceManager_rsz(lDom.NameTable);
             SqlCommand cmd = SqlHelper.GetTranCommand1(DBStr);
             try
             {

@@ -152,6 +152,7 @@ namespace renrato.Components.GR {
 					// Sets rows of arepapprii to zhuan=1 when their seqno, in braces, appears as
 					// an oseqno still left in arepapprireqi.
 					cmd.CommandText="update arepapprii set zhuan=1 where '{'+convert(varchar(38),seqno)+'}' in (select DISTINCT oseqno from arepapprireqi where oseqno<>'')";
+					cmd.ExecuteNonQuery();
 					//刪除明細
 					if(TypeCheck.SubString(sqlwhere,0,4)==" and") sqlwhere=TypeCheck.SubString(sqlwhere,5,sqlwhere.Length);
 					if(sqlwhere!="") sqlwhere="where "+sqlwhere;
@@ -644,7 +645,7 @@ namespace renrato.Components.GR {
 				for (i=0;i<mynodes.Count;i++)
 				{
 					tmyelement=(XmlElement)mynodes[i];
-					nmyelement.AppendChild(tmyelement);
+					nmyelement.AppendChild(nDom.ImportNode(tmyelement,true));
 				}
                 return nDom.InnerXml;
 			}

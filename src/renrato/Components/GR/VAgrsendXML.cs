@@ -482,7 +482,7 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
                 else acYN = false;
 
             //arepappsendi carry
-            command.CommandText = "select sendqty=a.qty*a.unitrate,a.partno,a.oprice,a.psum,a.osum,"+
+            command.CommandText = "select sendqty=a.qty*a.unitrate,a.partno,a.partdesc,a.oprice,a.psum,a.osum,"+
                 "partacno=rtrim(c.outstoacno)+ltrim(b.acno),a.oreftype,a.orefno,d.storetype,"+ 
                  "a.oseqno,a.unit,a.unitrate,a.salerate,e.custno,a.fmvendno from arepappsendi a "+
                  "left outer join abaproddocu b on a.partno=b.partno left outer join abaprodtype c "+

@@ -259,12 +259,12 @@ namespace renrato.Components.GR
                     sqlStr = sqlStr + " and datediff(day,d.duedate,@ToDate)>=0";
                 if (FromPart.Trim().Length > 0)
                 {
-                    sqlStr = sqlStr + " and d.partno>=@FromPart";
+                    sqlStr = sqlStr + " and a.partno>=@FromPart";
                     parms.Add(new SqlParameter("@FromPart", FromPart));
                 }
                 if (ToPart.Trim().Length > 0)
                 {
-                    sqlStr = sqlStr + " and d.partno<=@ToPart";
+                    sqlStr = sqlStr + " and a.partno<=@ToPart";
                     parms.Add(new SqlParameter("@ToPart", ToPart));
                 }
                 //狀態：1未完全出貨，0：已完成出貨

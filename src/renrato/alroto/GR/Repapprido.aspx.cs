@@ -47,11 +47,11 @@ namespace renrato.alroto.GR
 					xmlstr = VAgrprido.DoFinish(seqno,finished,(string)Session["DBStr"]);
 					break;
 				case "box":
-					xmlstr = VAgrprido.doReqBox("",startno,boxtype,(string)Session["DBStr"]);
+					xmlstr = VAgrprido.doReqBox(repapprino,startno,boxtype,(string)Session["DBStr"]);
 					break;
 
 				case "pack":
-					xmlstr = VAgrprido.DoCopyPack("",(string)Session["DBStr"]);
+					xmlstr = VAgrprido.DoCopyPack(repapprino,(string)Session["DBStr"]);
 					break;
 				default:
 					break;
