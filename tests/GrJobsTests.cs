@@ -194,9 +194,17 @@ namespace Tests
                 "editmode='1' sortno='2' cpartno='" + partA + "' partno='" + partA + "' routetype='#' oseqno='" + line1 + "' " + mat));
             Post("pickressave.aspx", Rows("editmode='1' sortno='1' cpartno='" + partA + "' partno='" + partB + "' routetype='' oseqno='" + line2 + "' " + mat));
 
+            string routed = Seqno("arepapprires", "oseqno='" + line1 + "' and routetype='#'");
+            Assert.Equal("True", Post("pickresapssave.aspx", Doc("editmode='2' seqno='" + routed + "' cpartno='" + partA + "' partno='" + partA + "'",
+                "editmode='1' sortno='1' macno='M2' psnum='4' oseqno='" + routed + "' createby='job' lasteditby='job' odno='" + no + "'")));
+
             Assert.Equal("True", Open(web, "/alroto/GR/Repapprireqst.aspx?sto=S1&sodno=" + no + "&eodno=" + no + "&spartno=&epartno=").Trim());
             XmlNodeList work = Select(Open(web, "/alroto/GR/Repapprireqitem.aspx"), "//z:row");
             Assert.Equal(3, work.Count);
+            XmlElement step = work.Cast<XmlElement>().First(r => r.GetAttribute("routetype") == "#");
+            Assert.Contains("<h1>", Open(web, "/alroto/GR/Repapprireqaps.aspx?partno=" + partA + "&seqno=" + Uri.EscapeDataString(step.GetAttribute("seqno"))));
+            XmlNodeList steps = Select(Post("Repapprireqapsitem.aspx", "<r><SEARCH KEYFIELDVALUE='" + partA + "' seqno='" + step.GetAttribute("seqno") + "'/></r>"), "//rs:data/z:row/z:row");
+            Assert.Equal("M2", ((XmlElement)steps[0]).GetAttribute("macno"));
             Assert.Equal("False", Open(web, "/alroto/GR/Repapprireqchk.aspx?repapprino=" + no).Trim());
             XmlElement bought = work.Cast<XmlElement>().First(r => r.GetAttribute("routetype") == "" && r.GetAttribute("oseqno") == line1);
             Assert.Equal("6", bought.GetAttribute("reqqty"));
@@ -246,6 +254,7 @@ namespace Tests
             Assert.Equal(30.0, Scalar("select pdebit from aaccpp where cpno='" + cpno + "'"));
             Assert.Equal("零件", Scalar("select remark from aaccpi where cpno='" + cpno + "' and partno='" + partA + "'"));
             Assert.Equal("new", Scalar("select status from abieip where refno='" + no + "'"));
+            Assert.Equal(2, Select(VAgrsendXML.GetItem(no, DBStr), "//rs:data/z:row/z:row[@oseqno]").Count);
             Assert.Equal(0, Select(Post("pickgpReXML.aspx", "<r><SEARCH fcustno='" + cust + "' tcustno='" + cust + "' style='1'/></r>"), "//rs:data/z:row[@repapprino]").Count);
 
             Assert.Equal("ok:" + no, Post("Repappsendh_edit_save.aspx", "<xml " + Ns + "><rs:data><z:row editmode='3' deldoby='job' custname='x' " + head.Replace("repapposno=''", "repapposno='" + no + "'") + "/></rs:data></xml>"));
@@ -269,6 +278,52 @@ namespace Tests
             Assert.Equal(1, rows.Count);
             Assert.Equal(partA, ((XmlElement)rows[0]).GetAttribute("partno"));
             File.Delete(file);
+        }
+
+        [Fact]
+        public void ComponentCallsThatNoPageReachesWork()
+        {
+            string no = Approval(Item(partA, 1, 2));
+            string line = Seqno("arepapprii", "repapprino='" + no + "'");
+            string bom = "oseqno='" + line + "' repapprino='" + no + "' partno='" + partA + "' qty='2' unit='PCS' routetype='' lev='1' createby='job' lasteditby='job' " +
+                "unitrate='1' leaddays='0' exrate='1' batproddays='0' puprice='0' price='3' proddays='0' dayqty='0'";
+            Assert.Equal("ok", VAgrpribomXML.SaveBOM(Load(Rows("editmode='1' sortno='1' cpartno='" + partB + "' " + bom)), DBStr));
+            XmlElement row = (XmlElement)Select(VAgrpribomXML.GetBomXML(line, DBStr), "//rs:data/z:row[@oseqno]")[0];
+            Assert.Equal(partB, row.GetAttribute("cpartno"));
+            Assert.Equal("ok", VAgrpribomXML.SaveBOM(Load(Rows("editmode='3' seqno='" + row.GetAttribute("seqno") + "' " + bom)), DBStr));
+            Assert.Equal(0, Select(VAgrpribomXML.GetBomXML(line, DBStr), "//rs:data/z:row[@oseqno]").Count);
+
+            string order = Unique("O");
+            Scalar("insert abapackh(packno,packdesc) values('" + order + "',N'纸箱');insert aodorderi(odno,sortno,partno,packtpno,batno) values('" + order + "',1,'" + partA + "','" + order + "','" + order + "')");
+            string item = Seqno("aodorderi", "odno='" + order + "'");
+            Assert.Equal("ok", VAgrpribomXML.SavePack(Load(Rows("editmode='1' sortno='1' cpartno='" + partB + "' odno='" + order + "' " + bom.Replace(line, item))), DBStr));
+            XmlNodeList pack = Select(VAgrpribomXML.GetPackXML(item, DBStr), "//rs:data");
+            Assert.Equal("纸箱", ((XmlElement)pack[0]).GetAttribute("packdesc"));
+            Assert.Equal(partB, ((XmlElement)pack[0].SelectSingleNode("*[@cpartno]")).GetAttribute("cpartno"));
+
+            VAgrresXML.SaveBOM(Load(Rows("editmode='1' sortno='1' cpartno='" + partB + "' " + bom)), DBStr);
+            string batno = Scalar("select batno from arepapprii where repapprino='" + no + "'").ToString();
+            Assert.Equal(partB, ((XmlElement)Select(VAgrresXML.GetlbatXML(batno, partA, DBStr), "//rs:data/z:row")[0]).GetAttribute("cpartno"));
+
+            System.Data.SqlClient.SqlCommand cmd = com.midarex.elvavan.DataAccessLayer.SqlHelper.GetTranCommand1(DBStr);
+            Assert.Equal("Ture", VAgrprido.FlowConfirm(no, 1, cmd));
+            Assert.Equal(partB, Scalar("select cpartno from abxjhpartno where oseqno='" + line + "'"));
+            Assert.Equal("Ture", VAgrprido.FlowConfirm(no, 0, cmd));
+            com.midarex.elvavan.DataAccessLayer.SqlHelper.SqlCommit(cmd);
+            Assert.Null(Scalar("select cpartno from abxjhpartno where oseqno='" + line + "'"));
+
+            Scalar("update abaproddocu set perdsdate='2026-01-01',perdedate='2026-12-31' where partno='" + partA + "'");
+            Assert.Equal("2026-12-31T00:00:00", ((XmlElement)Select(VAgrfpdaysXML.GetpartnodaysXML(partA, DBStr), "//z:row")[0]).GetAttribute("perdedate"));
+            string ot = Unique("OT");
+            Scalar("insert aotsendh(otsendno,dodt,excrate) values('" + ot + "','2026-12-14',7);insert aotsendi(otsendno,sortno,partno,fmvendno,qty) values('" + ot + "',1,'" + partA + "','V1',2)");
+            Assert.Equal("7", ((XmlElement)Select(VAgrfpdaysXML.GetotsendnoXML(ot, "1", DBStr), "//z:row")[0]).GetAttribute("excrate"));
+        }
+
+        static XmlDocument Load(string xml)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(xml);
+            return doc;
         }
     }
 }
