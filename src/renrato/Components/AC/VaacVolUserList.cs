@@ -14,9 +14,8 @@ namespace renrato.Components.AC
 		public static DataView VolUsers;
 
 		/// <summary>
-		/// The books of the given right ("USERRGT": the user's own) for the user. The other
-		/// arguments narrow the list by book and kind where they are given; the screens leave them
-		/// empty.
+		/// The books the user may post to ("USERRGT"), or only the given book. The other arguments
+		/// are filters of the accounting screens, which this module's screen leaves empty.
 		/// </summary>
 		public static void GetVolUsers(string DBStr, string rgttype, string volno, string userno, string voltype, string acno, int curtype, string active, string other)
 		{
