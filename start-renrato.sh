@@ -18,6 +18,10 @@ if [ "${1:-}" = stop ]; then
     exit 0
 fi
 
+if [ -f "$dir/fastcgi.pid" ] && ps -p "$(cat "$dir/fastcgi.pid")" -o args= 2>/dev/null | grep -q fastcgi-mono-server; then
+    echo "renrato GR module already running: sign in at http://127.0.0.1:$web_port/login.axd?user=<name>"
+    exit 0
+fi
 mkdir -p "$dir/tmp"
 dotnet build "$root/src/renrato/renrato.csproj" -nologo -v q >/dev/null
 dotnet build "$root/stubs/SignIn/SignIn.csproj" -nologo -v q >/dev/null

@@ -21,7 +21,7 @@ if [ "${1:-}" = stop ]; then
     exit 0
 fi
 
-if [ -f "$dir/standin.pid" ] && kill -0 "$(cat "$dir/standin.pid")" 2>/dev/null; then
+if [ -f "$dir/standin.pid" ] && ps -p "$(cat "$dir/standin.pid")" -o args= 2>/dev/null | grep -q SqlServer.dll; then
     echo "SQL Server stand-in already running (log $dir/standin.log)"
     exit 0
 fi
