@@ -18,11 +18,13 @@ dotnet build Enterprise.slnx -nologo -v q
 cleanup() { "$root/start-renrato.sh" stop; }
 if [ -z "${DISPLAY:-}" ]; then
     # The calibration window's tests need an X display.
-    Xvfb :91 -screen 0 1024x768x24 >/dev/null 2>&1 &
+    # Xvfb picks a free display and writes its number once it accepts clients.
+    display=$(mktemp)
+    Xvfb -displayfd 5 -screen 0 1024x768x24 5>"$display" 2>/dev/null &
     xvfb=$!
-    cleanup() { "$root/start-renrato.sh" stop; kill $xvfb 2>/dev/null || true; }
-    export DISPLAY=:91
-    sleep 1
+    cleanup() { "$root/start-renrato.sh" stop; kill $xvfb 2>/dev/null || true; rm -f "$display"; }
+    for _ in $(seq 100); do [ -s "$display" ] && break; sleep 0.2; done
+    export DISPLAY=:$(cat "$display")
 fi
 trap cleanup EXIT
 runner=$(ls -d ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48)
