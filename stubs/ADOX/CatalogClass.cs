@@ -10,18 +10,10 @@ namespace ADOX
     {
         public void Create(string ConnectString)
         {
-            foreach (string part in ConnectString.Split(';'))
-            {
-                int eq = part.IndexOf('=');
-                if (eq > 0 && part.Substring(0, eq).Trim().Equals("Data Source", StringComparison.OrdinalIgnoreCase))
-                {
-                    string file = part.Substring(eq + 1).Trim();
-                    if (File.Exists(file)) throw new IOException("Database already exists.");
-                    new FileStream(file, FileMode.CreateNew).Dispose();
-                    return;
-                }
-            }
-            throw new ArgumentException("The connection string names no Data Source.");
+            string file = System.Data.OleDb.OleDbConnection.DataSource(ConnectString);
+            if (file == null) throw new ArgumentException("The connection string names no Data Source.");
+            if (File.Exists(file)) throw new IOException("Database already exists.");
+            new FileStream(file, FileMode.CreateNew).Dispose();
         }
     }
 }

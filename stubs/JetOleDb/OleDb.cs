@@ -21,13 +21,7 @@ namespace System.Data.OleDb
         /// </summary>
         public void Open()
         {
-            string file = null;
-            foreach (string part in ConnectionString.Split(';'))
-            {
-                int eq = part.IndexOf('=');
-                if (eq > 0 && part.Substring(0, eq).Trim().Equals("Data Source", StringComparison.OrdinalIgnoreCase))
-                    file = part.Substring(eq + 1).Trim();
-            }
+            string file = DataSource(ConnectionString);
             if (file == null || !System.IO.File.Exists(file))
                 throw new OleDbException("Could not find file '" + file + "'.");
             Inner = new SqliteConnection("Data Source=" + file + ";Version=3;FailIfMissing=True");
@@ -38,6 +32,19 @@ namespace System.Data.OleDb
         {
             if (Inner != null) Inner.Close();
             Inner = null;
+        }
+
+        /// <summary>The file named by "Data Source=" of a Jet connection string, or null.</summary>
+        internal static string DataSource(string connectionString)
+        {
+            string file = null;
+            foreach (string part in connectionString.Split(';'))
+            {
+                int eq = part.IndexOf('=');
+                if (eq > 0 && part.Substring(0, eq).Trim().Equals("Data Source", StringComparison.OrdinalIgnoreCase))
+                    file = part.Substring(eq + 1).Trim();
+            }
+            return file;
         }
     }
 
