@@ -92,6 +92,21 @@ namespace Tests
             side.Dispose();
             opener.Dispose();
             creator.Dispose();
+
+            // A side block named by the creator is the one announced in, and openers that name it follow.
+            string named = NewName(), sideName = NewName();
+            creator = new SharedMemoryEx();
+            creator.Create(8, named, 0, ProtectionTypes.PageReadWrite, SectionTypes.SecCommit, AccessTypes.Full, sideName);
+            opener = new SharedMemoryEx();
+            opener.Open(named, AccessTypes.Full, sideName);
+            creator.CopyFrom(new byte[40], 0, 40);
+            side = new SharedMemory();
+            side.Open(0, sideName, 0, AccessTypes.Full);
+            Assert.Equal("ChangeSize:40", side.CopyToString());
+            Assert.Equal(40, opener.Size);
+            side.Dispose();
+            opener.Dispose();
+            creator.Dispose();
         }
     }
 }

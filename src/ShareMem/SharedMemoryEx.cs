@@ -46,12 +46,9 @@ namespace ShareMem
                : base(Size, Name, Protection, Section, Access)
         {
         }
-        /// <summary>
-        /// Throws when neither Open nor Create ran, because msgmem is then null.
-        /// </summary>
         public override void Dispose()
         {
-            msgmem.Dispose();
+            if (msgmem != null) msgmem.Dispose();
             base.Dispose();
         }
         
@@ -65,7 +62,7 @@ namespace ShareMem
            if (msgmem == null)
            {
                msgmem = new SharedMemory();
-               msgmemname = GetMsgMemName(Name);   
+               if (msgmemname == null) msgmemname = GetMsgMemName(Name);   
                msgmem.Open(msgmemsize, msgmemname,0,AccessTypes.Full);
            }
            curOffset = Offset;
@@ -107,11 +104,11 @@ namespace ShareMem
             Open(0, Name, Offset, Access, MsgMemName);
         }
         /// <summary>
-        /// MsgMemName is not used by this overload, so the side block name comes from msgmemname or
-        /// Name.
+        /// The side block is opened under MsgMemName; a null MsgMemName derives it from Name.
         /// </summary>
         public virtual void Open(int Size, string Name, int Offset, AccessTypes Access,string MsgMemName)
         {
+           msgmemname = MsgMemName;
            Open(Size, Name, Offset, Access);
         }
         public override void Create(int Size, string Name, int lpSecurityAttributes, ProtectionTypes Protection, SectionTypes Section, AccessTypes Access)
@@ -122,7 +119,7 @@ namespace ShareMem
             if (msgmem == null)
             {
                 msgmem = new SharedMemory();
-                msgmemname = GetMsgMemName(Name);                
+                if (msgmemname == null) msgmemname = GetMsgMemName(Name);                
                 msgmem.Create(msgmemsize, msgmemname, ProtectionTypes.PageReadWrite, SectionTypes.SecCommit, AccessTypes.Full);
                 SendChangeMsg(Size);
             }            
