@@ -152,7 +152,14 @@ namespace Tests
         [Fact]
         public void LiveReadingFollowsTheAcquisition()
         {
+            // The ring's first record, written before the window opens, stays as it was.
+            ShareMem.SharedMemoryEx ring = new ShareMem.SharedMemoryEx();
+            ring.Open("OrigBuffer", ShareMem.AccessTypes.Full);
+            System.Runtime.InteropServices.Marshal.Copy(BitConverter.GetBytes(12.5f), 0, new IntPtr(ring.Address), 4);
+            ace.Reading = 12.5f;
             Open();
+            Assert.Equal(12.5f, (float)System.Runtime.InteropServices.Marshal.PtrToStructure(new IntPtr(ring.Address), typeof(float)));
+            ring.Dispose();
             ace.Reading = 37.5f;
             Pump(1500);
             Assert.Equal("37.5", Text("textBoxCh1Disp"));
@@ -266,7 +273,7 @@ namespace Tests
         public void NewMasterDropsTheChecksAndACheckWithoutTableKeepsTheMaster()
         {
             string file = Path.Combine(grDir, "GR-5&S1.cali");
-            CaliData data = new CaliData { K = 2, HIGH_STD = 120, LOW_CALI = 20, HIGH_CALI = 80 };
+            CaliData data = new CaliData { K = 2, HIGH_STD = 120, LOW_CALI = 20, HIGH_CALI = 80, CurveName = "GR2", Orig1Unit = "CPM" };
             data.NewFile(file);
             data.OpenConnect(file);
             data.CreateTable();
@@ -290,6 +297,8 @@ namespace Tests
             CaliData master = Load(file, CaliType.Default);
             Assert.Equal(4f, master.K);
             Assert.Equal(80f, master.HIGH_CALI);
+            Assert.Equal("GR2", master.CurveName);
+            Assert.Equal("CPM", master.Orig1Unit);
         }
     }
 }

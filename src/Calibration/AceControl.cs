@@ -28,14 +28,15 @@ namespace Calibration
 
                 propDS = rTypeAceControl.GetProperty("DS");
                 // Reads DS from the supplied object through the type loaded above; GetProperty
-                // returns null when no public DS exists, which fails here and leaves DS null.
+                // returns null when no public DS exists, which fails here.
                 DS = (DataSet)propDS.GetValue(rObject, null);
             }
             catch (Exception ex)
             {
-                // Any load or lookup failure only shows a message, so the constructor still
-                // returns with DS possibly null.
+                // Any load or lookup failure is shown and passed on, so the constructor never
+                // returns with DS null.
                 System.Windows.Forms.MessageBox.Show(ex.Message);
+                throw;
             }
         }
 

@@ -383,6 +383,13 @@ namespace Calibration
 				str = row["Label"].ToString().ToLower();
 				if(str == "ch1") num = 0;				
 
+				CurveName = row["CurveName"].ToString();
+				CurveUnit = row["CurveUnit"].ToString();
+				Orig1Name = row["Orig1Name"].ToString();
+				Orig1Unit = row["Orig1Unit"].ToString();
+				Orig2Name = row["Orig2Name"].ToString();
+				Orig2Unit = row["Orig2Unit"].ToString();
+
 				str = row["LOW_STD"].ToString();				
 				LOW_STD = float.Parse(str);
 

@@ -205,7 +205,7 @@ namespace Calibration
             CommBuf.BufferRecord.OrigBufferMax = 6640000;
             OrigMem.Create((int)CommBuf.BufferRecord.OrigBufferMax, "OrigBuffer");
             Marshal.StructureToPtr(CommBuf, new IntPtr(CommMem.Address), false);
-            Marshal.StructureToPtr(PosBuf, new IntPtr(OrigMem.Address), false);
+            Marshal.StructureToPtr(PosBuf, new IntPtr(PosMem.Address), false);
 		}
 
 		private void FreeShareMem()
@@ -583,7 +583,7 @@ namespace Calibration
             comboBoxToolSN.Enabled = false;
             comboBoxCalitype.Enabled = false;
             
-            CompleteFlag |= SampleCount;
+            CompleteFlag &= ~SampleCount;
             EnableSavePrintSample(false);
             radioBKG.Enabled = false;
             radioJig.Enabled = false;
