@@ -13,6 +13,7 @@ namespace renrato.Components.GR
     public static string GetBomXML(string Seqno, string DBStr)
     {
       XmlDocument DOM = new XmlDocument();
+      SqlCommand cmd2 = null;
       try
       {
         string lSQL = @"select a.*,baunit=b.unit,baunitdesc=abaunit.unitdesc,vendname=c.vendname,shipto=d.vendname,
@@ -34,7 +35,7 @@ where a.oseqno=@oseqno order by a.sortno";
         XmlElement node1;
         XmlNode node2;
         XmlDocument DOM2=new XmlDocument();
-        SqlCommand cmd2 = SqlHelper.GetCommand1(DBStr);
+        cmd2 = SqlHelper.GetCommand1(DBStr);
         for (int ictr = 0; ictr < nodeList.Count; ictr++)
           {
           // get each attrs from order record
@@ -54,6 +55,7 @@ where a.oseqno=@oseqno order by a.sortno";
       }
       catch
       {
+        if (cmd2 != null) SqlHelper.EndCommand(cmd2);
         return "error";
       }
     }
@@ -68,8 +70,11 @@ where a.oseqno=@oseqno order by a.sortno";
       try
       {
         XmlNodeList nl = lDom.SelectNodes("//xml/rs:data/z:row", ConvertXml.getNamespaceManager_rsz(lDom.NameTable));
-        if (nl.Count < 0)
+        if (nl.Count <= 0)
+        {
+              SqlHelper.SqlRollback(cmdTran);
               return "";
+        }
         XmlElement xDateRow;
         for (int ictr = 0; ictr < nl.Count; ictr++)
         {
@@ -184,7 +189,6 @@ sortno='" + xDateRow.GetAttribute("sortno") + "'," +
     public static string Saveprice(string strCON, string DBStr)
     {
       XmlDocument DOM = new XmlDocument();
-      strCON = strCON.Replace("'", "''");
       DOM.LoadXml(strCON);
       XmlElement xRow;
       XmlNodeList nodeList;
@@ -197,7 +201,9 @@ sortno='" + xDateRow.GetAttribute("sortno") + "'," +
       SqlCommand cmd = SqlHelper.GetCommand1(DBStr);
       try
       {
-        cmd.CommandText = "update arepapprii set lasteditdt=getdate(),oprice='" + xRow.GetAttribute("ttot") + "',utot='" + xRow.GetAttribute("utot") + "',mtot='" + xRow.GetAttribute("mtot") + "',etot='" + xRow.GetAttribute("etot") + "' where seqno='" + xRow.GetAttribute("seqno") + "'";
+        cmd.CommandText = "update arepapprii set lasteditdt=getdate(),oprice=@ttot,utot=@utot,mtot=@mtot,etot=@etot where seqno=@seqno";
+        foreach (string f in new string[] { "ttot", "utot", "mtot", "etot", "seqno" })
+          cmd.Parameters.AddWithValue("@" + f, xRow.GetAttribute(f));
         cmd.ExecuteNonQuery();
         SqlHelper.EndCommand(cmd);
         return "ok";
@@ -282,7 +288,6 @@ sortno='" + xDateRow.GetAttribute("sortno") + "'," +
       string lpartno = "";
       string lcpartno = "";
       string lseqno = "";
-      strCONXML = strCONXML.Replace("'", "''");
       DOM.LoadXml(strCONXML);
       XmlNamespaceManager ns = ConvertXml.getNamespaceManager_rsz(DOM.NameTable);
       xchkrow = (XmlElement)DOM.SelectSingleNode("//rs:data/z:row", ns);
@@ -290,13 +295,14 @@ sortno='" + xDateRow.GetAttribute("sortno") + "'," +
       lpartno = xchkrow.GetAttribute("partno");
       lseqno = TypeCheck.ChkSeqno( xchkrow.GetAttribute("seqno"));
       SqlCommand cmd = SqlHelper.GetTranCommand1(DBStr);
+      cmd.Parameters.AddWithValue("@lseqno", lseqno);
       try
       {
         if (xchkrow.GetAttribute("editmode") == "3")
         {
-          cmd.CommandText = "delete arepappriresaps where oseqno='" + lseqno + "'";
+          cmd.CommandText = "delete arepappriresaps where oseqno=@lseqno";
           cmd.ExecuteNonQuery();
-          cmd.CommandText = "update arepapprires set ifapsset=0 where seqno='" + lseqno + "'";
+          cmd.CommandText = "update arepapprires set ifapsset=0 where seqno=@lseqno";
           cmd.ExecuteNonQuery();
         } 
         else
@@ -307,39 +313,43 @@ sortno='" + xDateRow.GetAttribute("sortno") + "'," +
               xchkrow = xmlnode;
               if (!TypeCheck.IsNumeric(xchkrow.GetAttribute("sortno")))    //若頁面爲空則直接補0
                 xchkrow.SetAttribute("sortno", "0");
+              cmd.Parameters.Clear();
+              cmd.Parameters.AddWithValue("@lseqno", lseqno);
+              foreach (string f in new string[] { "sortno", "macno", "createby", "lasteditby", "odno", "seqno" })
+                cmd.Parameters.AddWithValue("@" + f, xchkrow.GetAttribute(f));
               switch (xchkrow.GetAttribute("editmode"))
               {
                 case "1":						//new
-                  lSQL = @"insert arepappriresaps(cpartno,partno,sortno,macno,psnum,oseqno,createby,lasteditby,odno) values('" +
-                      lcpartno + "','" + lpartno+"'," + xchkrow.GetAttribute("sortno") + ",'"+
-                      xchkrow.GetAttribute("macno") + "'," + Convert.ToDouble(xchkrow.GetAttribute("psnum")) + ",'" + 
-                      TypeCheck.ChkSeqno(xchkrow.GetAttribute("oseqno")) + "','" + xchkrow.GetAttribute("createby") + "','" + xchkrow.GetAttribute("lasteditby") + "','"+xchkrow.GetAttribute("odno") +"')";
+                  lSQL = @"insert arepappriresaps(cpartno,partno,sortno,macno,psnum,oseqno,createby,lasteditby,odno) values(@cpartno,@partno,@sortno,@macno," +
+                      Convert.ToDouble(xchkrow.GetAttribute("psnum")) + ",@oseqno,@createby,@lasteditby,@odno)";
+                  cmd.Parameters.AddWithValue("@cpartno", lcpartno);
+                  cmd.Parameters.AddWithValue("@partno", lpartno);
+                  cmd.Parameters.AddWithValue("@oseqno", TypeCheck.ChkSeqno(xchkrow.GetAttribute("oseqno")));
                   cmd.CommandText = lSQL;
                   cmd.ExecuteNonQuery();
                   break;
                 case "2":						//modified
-                  lSQL = @"update arepappriresaps set sortno='" + xchkrow.GetAttribute("sortno") +
-                      "',macno='" + xchkrow.GetAttribute("macno") + "',psnum=" + Convert.ToDouble(xchkrow.GetAttribute("psnum")) + "," +
-                      "lasteditby='" + xchkrow.GetAttribute("lasteditby") + "' where seqno='" + xchkrow.GetAttribute("seqno") + "'";
+                  lSQL = @"update arepappriresaps set sortno=@sortno,macno=@macno,psnum=" + Convert.ToDouble(xchkrow.GetAttribute("psnum")) + "," +
+                      "lasteditby=@lasteditby where seqno=@seqno";
                   cmd.CommandText = lSQL;
                   cmd.ExecuteNonQuery();
                   break;
                 case "3":						//delete
-                  cmd.CommandText = "delete arepappriresaps where seqno='" + xchkrow.GetAttribute("seqno") + "'";
+                  cmd.CommandText = "delete arepappriresaps where seqno=@seqno";
                   cmd.ExecuteNonQuery();
                   break;
               }
             }
-          cmd.CommandText = "select seqno from arepappriresaps where oseqno='" + lseqno + "'";
+          cmd.CommandText = "select seqno from arepappriresaps where oseqno=@lseqno";
           object x = cmd.ExecuteScalar();
           if (x != null)
           {
-            cmd.CommandText = "update arepapprires set ifapsset=1 where seqno='" + lseqno + "'";
+            cmd.CommandText = "update arepapprires set ifapsset=1 where seqno=@lseqno";
             cmd.ExecuteNonQuery();
           } 
           else
           {
-            cmd.CommandText = "update arepapprires set ifapsset=0 where seqno='" + lseqno + "'";
+            cmd.CommandText = "update arepapprires set ifapsset=0 where seqno=@lseqno";
             cmd.ExecuteNonQuery();
           }
         }

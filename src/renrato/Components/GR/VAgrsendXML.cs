@@ -20,6 +20,16 @@ using renrato.Components.SY ;
 public class VAgrsendXML{
    
     private const string Funcno = "GR_GR_OT"; 
+    private static readonly string[] HeadFields = { "repapposref", "doby", "custno", "curcode", "excrate", "taxtype", "taxrate", "shiptono", "shipaddr", "remark", "note1", "note2", "psum", "ptax", "ptot", "osum", "otax", "otot", "otaxchg", "invoiceno", "fapiao", "fattn", "ffrom", "fto", "ftran", "fsecure", "fcust", "fpostal", "fhowto", "fproc", "lcbank", "fnote", "packnote1", "packnote2", "packnote3", "createby", "lasteditby", "volno", "ptaxchg" };
+    private static readonly string[] ItemFields = { "oseqno", "osortno", "partno", "partdesc", "sortno", "opartno", "areastyle", "unit", "unitrate", "remark", "batno", "sboxno", "eboxno", "boxtype", "packtpno", "boxnw", "boxqty", "sidcode2", "area2", "orefno", "createby", "lasteditby", "oreftype", "fmvendno", "jhno", "taxprice", "seqno" };
+
+    /// <summary>Sets the command's parameters: the document number and the row's named attributes.</summary>
+    private static void SetParameters(SqlCommand cmd, string docuNo, XmlElement row, params string[] fields)
+    {
+        cmd.Parameters.Clear();
+        cmd.Parameters.AddWithValue("@docuNo", docuNo);
+        foreach (string f in fields) cmd.Parameters.AddWithValue("@" + f, row.GetAttribute(f));
+    }
     //單身資料
     public static string GetItem(string otsendno, string DBStr)
     {
@@ -65,7 +75,6 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
         string strSql = "";
         bool checkFlow = false;
         DateTime DocuDate; 
-        strCON = strCON.Replace("'", "''");
         Content.LoadXml(strCON);
         XmlElement Parent = (XmlElement)Content.SelectSingleNode("//rs:data/z:row", ConvertXml.getNamespaceManager_rsz(Content.NameTable));
         SqlCommand tranSQLCmd = SqlHelper.GetTranCommand1(DBStr); //IMS使用 
@@ -93,7 +102,11 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
             switch (Parent.GetAttribute("editmode"))
             {
                 case "1":
-                    strSql = @"insert arepappsendh(repapposno,repapposref,dodt,doby,duedt,custno,curcode,excrate,taxtype,taxrate,shiptono,shipaddr,remark,note1,note2,psum,ptax,ptot,osum,otax,otot,otaxchg,invoiceno,fapiao,fattn,ffrom,fto,ftran,fsecure,fcust,fpostal,fhowto,fshiptime,fproc,lcbank,fnote,packnote1,packnote2,packnote3,createby,lasteditby,volno,ptaxchg) values(N'" + docuNo + "',N'" + Parent.GetAttribute("repapposref") + "','" + TypeCheck.SubString(Parent.GetAttribute("dodt"), 0, 10) + "',N'" + Parent.GetAttribute("doby") + "','" + TypeCheck.SubString(Parent.GetAttribute("duedt"), 0, 10) + "',N'" + Parent.GetAttribute("custno") + "',N'" + Parent.GetAttribute("curcode") + "','" + Parent.GetAttribute("excrate") + "',N'" + Parent.GetAttribute("taxtype") + "','" + Parent.GetAttribute("taxrate") + "',N'" + Parent.GetAttribute("shiptono") + "',N'" + Parent.GetAttribute("shipaddr") + "',N'" + Parent.GetAttribute("remark") + "',N'" + Parent.GetAttribute("note1") + "',N'" + Parent.GetAttribute("note2") + "'," + Parent.GetAttribute("psum") + "," + Parent.GetAttribute("ptax") + "," + Parent.GetAttribute("ptot") + "," + Parent.GetAttribute("osum") + "," + Parent.GetAttribute("otax") + "," + Parent.GetAttribute("otot") + "," + Parent.GetAttribute("otaxchg") + ",N'" + Parent.GetAttribute("invoiceno") + "',N'" + Parent.GetAttribute("fapiao") + "',N'" + Parent.GetAttribute("fattn") + "',N'" + Parent.GetAttribute("ffrom") + "',N'" + Parent.GetAttribute("fto") + "'," + Parent.GetAttribute("ftran") + "," + Parent.GetAttribute("fsecure") + "," + Parent.GetAttribute("fcust") + "," + Parent.GetAttribute("fpostal") + ",N'" + Parent.GetAttribute("fhowto") + "',N'" + Parent.GetAttribute("fshiptime") + "'," + Parent.GetAttribute("fproc") + ",N'" + Parent.GetAttribute("lcbank") + "',N'" + Parent.GetAttribute("fnote") + "',N'" + Parent.GetAttribute("packnote1") + "',N'" + Parent.GetAttribute("packnote2") + "',N'" + Parent.GetAttribute("packnote3") + "',N'" + Parent.GetAttribute("createby") + "',N'" + Parent.GetAttribute("lasteditby") + "',N'" + Parent.GetAttribute("volno") + "'," + Parent.GetAttribute("ptaxchg") + ")";
+                    strSql = @"insert arepappsendh(repapposno,repapposref,dodt,doby,duedt,custno,curcode,excrate,taxtype,taxrate,shiptono,shipaddr,remark,note1,note2,psum,ptax,ptot,osum,otax,otot,otaxchg,invoiceno,fapiao,fattn,ffrom,fto,ftran,fsecure,fcust,fpostal,fhowto,fshiptime,fproc,lcbank,fnote,packnote1,packnote2,packnote3,createby,lasteditby,volno,ptaxchg) values(@docuNo,@repapposref,@dodt,@doby,@duedt,@custno,@curcode,@excrate,@taxtype,@taxrate,@shiptono,@shipaddr,@remark,@note1,@note2,@psum,@ptax,@ptot,@osum,@otax,@otot,@otaxchg,@invoiceno,@fapiao,@fattn,@ffrom,@fto,@ftran,@fsecure,@fcust,@fpostal,@fhowto,@fshiptime,@fproc,@lcbank,@fnote,@packnote1,@packnote2,@packnote3,@createby,@lasteditby,@volno,@ptaxchg)";
+                    SetParameters(tranSQLCmd, docuNo, Parent, HeadFields);
+                    tranSQLCmd.Parameters.AddWithValue("@dodt", TypeCheck.SubString(Parent.GetAttribute("dodt"), 0, 10));
+                    tranSQLCmd.Parameters.AddWithValue("@duedt", TypeCheck.SubString(Parent.GetAttribute("duedt"), 0, 10));
+                    tranSQLCmd.Parameters.AddWithValue("@fshiptime", Parent.GetAttribute("fshiptime"));
                     tranSQLCmd.CommandText = strSql;
                     tranSQLCmd.ExecuteNonQuery();
                     break;
@@ -101,52 +114,56 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
                     if (!checkFlow)
                     {
                         strSql = FlowConfirm(docuNo, 0, tranSQLCmd);
-                        if (TypeCheck.SubString(strSql, 0, 2) == "er") goto DBerror;
+                        if (TypeCheck.SubString(strSql, 0, 2) == "er") { SqlHelper.SqlRollback(tranSQLCmd); return strSql; }
                     }
-                    strSql = "update arepappsendh set repapposref=N'" + Parent.GetAttribute("repapposref") +
-                          "',dodt='" + TypeCheck.SubString(Parent.GetAttribute("dodt"), 0, 10) +
-                          "',duedt='" + TypeCheck.SubString(Parent.GetAttribute("duedt"), 0, 10) +
+                    strSql = "update arepappsendh set repapposref=@repapposref" +
+                          ",dodt=@dodt" +
+                          ",duedt=@duedt" +
 
 
-                          "',doby=N'" + Parent.GetAttribute("doby") +
-                          "',custno=N'" + Parent.GetAttribute("custno") +
-                          "',curcode=N'" + Parent.GetAttribute("curcode") +
-                          "',excrate='" + Parent.GetAttribute("excrate") +
-                          "',taxtype=N'" + Parent.GetAttribute("taxtype") +
-                          "',taxrate='" + Parent.GetAttribute("taxrate") +
-                          "',shiptono=N'" + Parent.GetAttribute("shiptono") +
-                          "',shipaddr=N'" + Parent.GetAttribute("shipaddr") +
-                          "',remark=N'" + Parent.GetAttribute("remark") +
-                          "',note1=N'" + Parent.GetAttribute("note1") +
-                          "',note2=N'" + Parent.GetAttribute("note2") +
-                          "',psum=" + Parent.GetAttribute("psum") +
-                          ",ptax=" + Parent.GetAttribute("ptax") +
-                          ",ptot=" + Parent.GetAttribute("ptot") +
-                          ",osum=" + Parent.GetAttribute("osum") +
-                          ",otax=" + Parent.GetAttribute("otax") +
-                          ",otot=" + Parent.GetAttribute("otot") +
-                          ",otaxchg=" + Parent.GetAttribute("otaxchg") +
-                          ",invoiceno=N'" + Parent.GetAttribute("invoiceno") +
-                          "',fapiao=N'" + Parent.GetAttribute("fapiao") +
-                          "',fattn=N'" + Parent.GetAttribute("fattn") +
-                          "',ffrom=N'" + Parent.GetAttribute("ffrom") +
-                          "',fto=N'" + Parent.GetAttribute("fto") +
-                          "',ftran=" + Parent.GetAttribute("ftran") +
-                          ",fsecure=" + Parent.GetAttribute("fsecure") +
-                          ",fcust=" + Parent.GetAttribute("fcust") +
-                          ",fpostal=" + Parent.GetAttribute("fpostal") +
-                          ",fhowto=N'" + Parent.GetAttribute("fhowto") +
-                          "',packnote1=N'" + Parent.GetAttribute("packnote1") +
-                          "',packnote2=N'" + Parent.GetAttribute("packnote2") +
-                          "',packnote3=N'" + Parent.GetAttribute("packnote3") +
-                          "',fshiptime=N'" + TypeCheck.SubString(Parent.GetAttribute("fshiptime"), 0, 10) +
-                          "',fproc=" + Parent.GetAttribute("fproc") +
-                          ",lcbank=N'" + Parent.GetAttribute("lcbank") +
-                          "',fnote=N'" + Parent.GetAttribute("fnote") +
-                          "',lasteditby=N'" + Parent.GetAttribute("lasteditby") +
-                          "',lasteditdt=getdate(),volno=N'" + Parent.GetAttribute("volno") +
-                          "',ptaxchg=" + Parent.GetAttribute("ptaxchg") +
-                          " where repapposno=N'" + docuNo + "'";
+                          ",doby=@doby" +
+                          ",custno=@custno" +
+                          ",curcode=@curcode" +
+                          ",excrate=@excrate" +
+                          ",taxtype=@taxtype" +
+                          ",taxrate=@taxrate" +
+                          ",shiptono=@shiptono" +
+                          ",shipaddr=@shipaddr" +
+                          ",remark=@remark" +
+                          ",note1=@note1" +
+                          ",note2=@note2" +
+                          ",psum=@psum" +
+                          ",ptax=@ptax" +
+                          ",ptot=@ptot" +
+                          ",osum=@osum" +
+                          ",otax=@otax" +
+                          ",otot=@otot" +
+                          ",otaxchg=@otaxchg" +
+                          ",invoiceno=@invoiceno" +
+                          ",fapiao=@fapiao" +
+                          ",fattn=@fattn" +
+                          ",ffrom=@ffrom" +
+                          ",fto=@fto" +
+                          ",ftran=@ftran" +
+                          ",fsecure=@fsecure" +
+                          ",fcust=@fcust" +
+                          ",fpostal=@fpostal" +
+                          ",fhowto=@fhowto" +
+                          ",packnote1=@packnote1" +
+                          ",packnote2=@packnote2" +
+                          ",packnote3=@packnote3" +
+                          ",fshiptime=@fshiptime" +
+                          ",fproc=@fproc" +
+                          ",lcbank=@lcbank" +
+                          ",fnote=@fnote" +
+                          ",lasteditby=@lasteditby" +
+                          ",lasteditdt=getdate(),volno=@volno" +
+                          ",ptaxchg=@ptaxchg" +
+                          " where repapposno=@docuNo";
+                    SetParameters(tranSQLCmd, docuNo, Parent, HeadFields);
+                    tranSQLCmd.Parameters.AddWithValue("@dodt", TypeCheck.SubString(Parent.GetAttribute("dodt"), 0, 10));
+                    tranSQLCmd.Parameters.AddWithValue("@duedt", TypeCheck.SubString(Parent.GetAttribute("duedt"), 0, 10));
+                    tranSQLCmd.Parameters.AddWithValue("@fshiptime", TypeCheck.SubString(Parent.GetAttribute("fshiptime"), 0, 10));
 
                     tranSQLCmd.CommandText = strSql;
                     tranSQLCmd.ExecuteNonQuery();
@@ -155,17 +172,19 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
                     if (!checkFlow)
                     {
                         strSql = FlowConfirm(docuNo, 0, tranSQLCmd);
-                        if (TypeCheck.SubString(strSql, 0, 2) == "er") goto DBerror;
+                        if (TypeCheck.SubString(strSql, 0, 2) == "er") { SqlHelper.SqlRollback(tranSQLCmd); return strSql; }
                     }
-                    tranSQLCmd.CommandText = "delete arepappsendh where repapposno='" + Parent.GetAttribute("repapposno") + "'";
+                    SetParameters(tranSQLCmd, docuNo, Parent, "repapposno", "deldoby");
+                    tranSQLCmd.Parameters.AddWithValue("@remark", Parent.GetAttribute("custname") + " 金額:" + Parent.GetAttribute("psum"));
+                    tranSQLCmd.CommandText = "delete arepappsendh where repapposno=@repapposno";
                     tranSQLCmd.ExecuteNonQuery();
-                    tranSQLCmd.CommandText = "delete arepappsendi where repapposno='" + Parent.GetAttribute("repapposno") + "'";
+                    tranSQLCmd.CommandText = "delete arepappsendi where repapposno=@repapposno";
                     tranSQLCmd.ExecuteNonQuery();
-                    tranSQLCmd.CommandText = "delete arepappsendhist where repapposno='" + Parent.GetAttribute("repapposno") + "'";
+                    tranSQLCmd.CommandText = "delete arepappsendhist where repapposno=@repapposno";
                     tranSQLCmd.ExecuteNonQuery();
-                    tranSQLCmd.CommandText = "delete asyalert where refno='" + docuNo + "' and funcno='GR_GR_OT'";
+                    tranSQLCmd.CommandText = "delete asyalert where refno=@docuNo and funcno='GR_GR_OT'";
                     tranSQLCmd.ExecuteNonQuery();
-                    tranSQLCmd.CommandText = "insert into asydellog (refno,funcno,userno,remark) values('" + docuNo + "','" + Funcno + "',N'" + Parent.GetAttribute("deldoby") + "',N'" + Parent.GetAttribute("custname") + " 金額:" + Parent.GetAttribute("psum") + "')";
+                    tranSQLCmd.CommandText = "insert into asydellog (refno,funcno,userno,remark) values(@docuNo,'" + Funcno + "',@deldoby,@remark)";
                     tranSQLCmd.ExecuteNonQuery();
                     goto DBerror;
                 default: break;
@@ -178,124 +197,128 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
             {
                 if (Child.GetAttribute("fmvendno").Trim() == "") Child.SetAttribute("fmvendno", "ZZZZ"); 
 
+                SetParameters(tranSQLCmd, docuNo, Child, ItemFields);
                 switch (Child.GetAttribute("editmode"))
                 {
                     case "0":
-                        tranSQLCmd.CommandText = "update arepappsendi set sortno=" + Child.GetAttribute("sortno") + " where seqno='" + Child.GetAttribute("seqno") + "'";
+                        tranSQLCmd.CommandText = "update arepappsendi set sortno=@sortno where seqno=@seqno";
                         tranSQLCmd.ExecuteNonQuery();
                         break;
                     case "1":
                         strSql = "insert arepappsendi(oseqno,osortno,repapposno,partno,partdesc,sortno,opartno,areastyle,qty,unit," +
                                  "unitrate,oprice,salerate,remark,osum,psum,batno,sboxno,eboxno,boxtype,packtpno,boxnw,boxqty," +
-                                 "sidcode2,area2,orefno,createby,lasteditby,oreftype,fmvendno,jhno,taxprice) values(N'" + TypeCheck.ChkSeqno(Child.GetAttribute("oseqno")) + "',N'" + Child.GetAttribute("osortno") +
-                                 "',N'" + docuNo +
-                                 "',N'" + Child.GetAttribute("partno") +
-                                 "',N'" + Child.GetAttribute("partdesc") +
-                                 "','" + Child.GetAttribute("sortno") +
-                                 "','" + Child.GetAttribute("opartno") +
-                                 "',N'" + Child.GetAttribute("areastyle") +
-                                 "','" + TypeCheck.ToDouble(Child.GetAttribute("qty")) +
-                                 "',N'" + Child.GetAttribute("unit") +
-                                 "','" + Child.GetAttribute("unitrate") +
-                                 "'," + TypeCheck.ToDouble(Child.GetAttribute("oprice")) +
+                                 "sidcode2,area2,orefno,createby,lasteditby,oreftype,fmvendno,jhno,taxprice) values(@oseqno,@osortno" +
+                                 ",@docuNo" +
+                                 ",@partno" +
+                                 ",@partdesc" +
+                                 ",@sortno" +
+                                 ",@opartno" +
+                                 ",@areastyle" +
+                                 ",'" + TypeCheck.ToDouble(Child.GetAttribute("qty")) +
+                                 "',@unit" +
+                                 ",@unitrate" +
+                                 "," + TypeCheck.ToDouble(Child.GetAttribute("oprice")) +
                                  ",'" + TypeCheck.ToDouble(Child.GetAttribute("salerate")) +
-                                 "',N'" + Child.GetAttribute("remark") +
-                                 "'," + TypeCheck.ToDouble(Child.GetAttribute("osum")) +
+                                 "',@remark" +
+                                 "," + TypeCheck.ToDouble(Child.GetAttribute("osum")) +
                                  "," + TypeCheck.ToDouble(Child.GetAttribute("psum")) +
-                                 ",'" + Child.GetAttribute("batno") +
-                                 "','" + Child.GetAttribute("sboxno") +
-                                 "','" + Child.GetAttribute("eboxno") +
-                                 "','" + Child.GetAttribute("boxtype") +
-                                 "','" + Child.GetAttribute("packtpno") +
-                                 "','" + Child.GetAttribute("boxnw") +
-                                 "','" + Child.GetAttribute("boxqty") +
-                                 "','" + Child.GetAttribute("sidcode2") +
-                                 "','" + Child.GetAttribute("area2") +
-                                 "','" + Child.GetAttribute("orefno") +
-                                 "',N'" + Child.GetAttribute("createby") +
-                                 "',N'" + Child.GetAttribute("lasteditby") +
-                                 "','" + Child.GetAttribute("oreftype") +
-                                 "','" + Child.GetAttribute("fmvendno") +
-                                 "','" + Child.GetAttribute("jhno") +
-                                 "','" + Child.GetAttribute("taxprice") + "')";
+                                 ",@batno" +
+                                 ",@sboxno" +
+                                 ",@eboxno" +
+                                 ",@boxtype" +
+                                 ",@packtpno" +
+                                 ",@boxnw" +
+                                 ",@boxqty" +
+                                 ",@sidcode2" +
+                                 ",@area2" +
+                                 ",@orefno" +
+                                 ",@createby" +
+                                 ",@lasteditby" +
+                                 ",@oreftype" +
+                                 ",@fmvendno" +
+                                 ",@jhno" +
+                                 ",@taxprice)";
+                        tranSQLCmd.Parameters["@oseqno"].Value = TypeCheck.ChkSeqno(Child.GetAttribute("oseqno"));
                         tranSQLCmd.CommandText = strSql;
                         tranSQLCmd.ExecuteNonQuery();
                         break;
                     case "2":
-                        strSql = "update arepappsendi set oseqno=N'" + Child.GetAttribute("oseqno") +
-                                 "',osortno='" + Child.GetAttribute("osortno") +
-                                 "',partno='" + Child.GetAttribute("partno") +
-                                 "',partdesc=N'" + Child.GetAttribute("partdesc") +
-                                 "',opartno='" + Child.GetAttribute("opartno") +
-                                 "',areastyle=N'" + Child.GetAttribute("areastyle") +
-                                 "',qty='" + TypeCheck.ToDouble(Child.GetAttribute("qty")) +
-                                 "',unit=N'" + Child.GetAttribute("unit") +
-                                 "',unitrate='" + Child.GetAttribute("unitrate") +
-                                 "',oprice=" + TypeCheck.ToDouble(Child.GetAttribute("oprice")) +
+                        strSql = "update arepappsendi set oseqno=@oseqno" +
+                                 ",osortno=@osortno" +
+                                 ",partno=@partno" +
+                                 ",partdesc=@partdesc" +
+                                 ",opartno=@opartno" +
+                                 ",areastyle=@areastyle" +
+                                 ",qty='" + TypeCheck.ToDouble(Child.GetAttribute("qty")) +
+                                 "',unit=@unit" +
+                                 ",unitrate=@unitrate" +
+                                 ",oprice=" + TypeCheck.ToDouble(Child.GetAttribute("oprice")) +
                                  ",salerate='" + TypeCheck.ToDouble(Child.GetAttribute("salerate")) +
-                                 "',remark=N'" + Child.GetAttribute("remark") +
-                                 "',osum=" + TypeCheck.ToDouble(Child.GetAttribute("osum")) +
+                                 "',remark=@remark" +
+                                 ",osum=" + TypeCheck.ToDouble(Child.GetAttribute("osum")) +
                                  ",psum=" + TypeCheck.ToDouble(Child.GetAttribute("psum")) +
-                                 ",batno='" + Child.GetAttribute("batno") +
-                                 "',sboxno='" + Child.GetAttribute("sboxno") +
-                                 "',eboxno='" + Child.GetAttribute("eboxno") +
-                                 "',boxtype='" + Child.GetAttribute("boxtype") +
-                                 "',packtpno='" + Child.GetAttribute("packtpno") +
-                                 "',boxnw='" + Child.GetAttribute("boxnw") +
-                                 "',boxqty='" + Child.GetAttribute("boxqty") +
-                                 "',sidcode2='" + Child.GetAttribute("sidcode2") +
-                                 "',area2=N'" + Child.GetAttribute("area2") +
-                                 "',orefno='" + Child.GetAttribute("orefno") +
-                                 "',lasteditby=N'" + Child.GetAttribute("lasteditby") +
-                                 "',lasteditdt=getdate(),oreftype='" + Child.GetAttribute("oreftype") +
-                                 "',fmvendno=N'" + Child.GetAttribute("fmvendno") +
-                                 "',jhno='" + Child.GetAttribute("jhno") +
-                                 "',taxprice=" + Child.GetAttribute("taxprice") +
-                                 " where seqno='" + Child.GetAttribute("seqno") + "'";
+                                 ",batno=@batno" +
+                                 ",sboxno=@sboxno" +
+                                 ",eboxno=@eboxno" +
+                                 ",boxtype=@boxtype" +
+                                 ",packtpno=@packtpno" +
+                                 ",boxnw=@boxnw" +
+                                 ",boxqty=@boxqty" +
+                                 ",sidcode2=@sidcode2" +
+                                 ",area2=@area2" +
+                                 ",orefno=@orefno" +
+                                 ",lasteditby=@lasteditby" +
+                                 ",lasteditdt=getdate(),oreftype=@oreftype" +
+                                 ",fmvendno=@fmvendno" +
+                                 ",jhno=@jhno" +
+                                 ",taxprice=@taxprice" +
+                                 " where seqno=@seqno";
                         tranSQLCmd.CommandText = strSql;
                         tranSQLCmd.ExecuteNonQuery();
                         break;
                     case "3":
-                        tranSQLCmd.CommandText = "delete arepappsendi where seqno='" + Child.GetAttribute("seqno") + "'";
+                        tranSQLCmd.CommandText = "delete arepappsendi where seqno=@seqno";
                         tranSQLCmd.ExecuteNonQuery();
                         break;
                     default: break;
                 }
             }
 
+            SetParameters(tranSQLCmd, docuNo, Parent, "createby");
+            tranSQLCmd.Parameters.AddWithValue("@modifyremark", Parent.GetAttribute("lasteditby") + ERPConfig.GetString("modifyno"));
             switch (editmode)
             {
                 case "1":
                         checkFlow=!DataTools.IsNoByFlow(Funcno,DBStr,"repapposno='" + docuNo + "'","arepappsendh",tranSQLCmd );
                         if (!checkFlow)
                         {
-                            tranSQLCmd.CommandText = "update arepappsendh set dook=1 where repapposno='" + docuNo + "'";
+                            tranSQLCmd.CommandText = "update arepappsendh set dook=1 where repapposno=@docuNo";
                             tranSQLCmd.ExecuteNonQuery();
                             strSql = FlowConfirm(docuNo, 1, tranSQLCmd);
-                            if (TypeCheck.SubString(strSql, 0, 2) == "er") goto DBerror;
+                            if (TypeCheck.SubString(strSql, 0, 2) == "er") { SqlHelper.SqlRollback(tranSQLCmd); return strSql; }
                         }
                         else
                         {
                             if (Parent.GetAttribute("tranfrom") == "")
                             {
-                                tranSQLCmd.CommandText = "delete asyalert where funcno='GR_GR_OT' and refno='" + docuNo + "'";
+                                tranSQLCmd.CommandText = "delete asyalert where funcno='GR_GR_OT' and refno=@docuNo";
                                 tranSQLCmd.ExecuteNonQuery();
 
-                                tranSQLCmd.CommandText = "insert asyalert(refno,funcno,reffld,dotype,refby,refcreateby,remark)values('" + docuNo + "','GR_GR_OT','repapposno','" + vAlert.GetNextFlow(tranSQLCmd, Funcno, "m") + "',N'" + Parent.GetAttribute("createby") + "',N'" + Parent.GetAttribute("createby") + "',N'" + ERPConfig.GetString("addno") + "')";
+                                tranSQLCmd.CommandText = "insert asyalert(refno,funcno,reffld,dotype,refby,refcreateby,remark)values(@docuNo,'GR_GR_OT','repapposno','" + vAlert.GetNextFlow(tranSQLCmd, Funcno, "m") + "',@createby,@createby,N'" + ERPConfig.GetString("addno") + "')";
                             }
                             else if (Parent.GetAttribute("tranfrom").Trim() == "1")
                             {
-                                tranSQLCmd.CommandText = "delete asyalert where funcno='GR_GR_OT' and refno='" + docuNo + "'";
+                                tranSQLCmd.CommandText = "delete asyalert where funcno='GR_GR_OT' and refno=@docuNo";
 
                                 tranSQLCmd.ExecuteNonQuery();
 
-                                tranSQLCmd.CommandText = "insert asyalert(refno,funcno,reffld,dotype,refby,refcreateby,remark)values('" + docuNo + "','GR_GR_OT','repapposno','" + vAlert.GetNextFlow(tranSQLCmd, Funcno, "m") + "',N'" + Parent.GetAttribute("createby") + "',N'" + Parent.GetAttribute("createby") + "',N'" + ERPConfig.GetString("sendbill") + "')";
+                                tranSQLCmd.CommandText = "insert asyalert(refno,funcno,reffld,dotype,refby,refcreateby,remark)values(@docuNo,'GR_GR_OT','repapposno','" + vAlert.GetNextFlow(tranSQLCmd, Funcno, "m") + "',@createby,@createby,N'" + ERPConfig.GetString("sendbill") + "')";
                             }
                             else
                             {
-                                tranSQLCmd.CommandText = "delete asyalert where funcno='GR_GR_OT' and refno='" + docuNo + "'";
+                                tranSQLCmd.CommandText = "delete asyalert where funcno='GR_GR_OT' and refno=@docuNo";
                                 tranSQLCmd.ExecuteNonQuery();
-                                tranSQLCmd.CommandText = "insert asyalert(refno,funcno,reffld,dotype,refby,refcreateby,remark)values('" + docuNo + "','GR_GR_OT','repapposno','" + vAlert.GetNextFlow(tranSQLCmd, Funcno, "m") + "',N'" + Parent.GetAttribute("createby") + "',N'" + Parent.GetAttribute("createby") + "',N'" + ERPConfig.GetString("sendbill") + "')";
+                                tranSQLCmd.CommandText = "insert asyalert(refno,funcno,reffld,dotype,refby,refcreateby,remark)values(@docuNo,'GR_GR_OT','repapposno','" + vAlert.GetNextFlow(tranSQLCmd, Funcno, "m") + "',@createby,@createby,N'" + ERPConfig.GetString("sendbill") + "')";
                             }
                             tranSQLCmd.ExecuteNonQuery();
                         }
@@ -304,18 +327,18 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
                         checkFlow=!DataTools.IsNoByFlow(Funcno,DBStr,"repapposno='" + docuNo + "'","arepappsendh",tranSQLCmd );
                         if (!checkFlow)
                         {
-                            tranSQLCmd.CommandText = "delete asyalert where funcno='GR_GR_OT' and refno='" + docuNo + "';update arepappsendh set dook=1 where repapposno='" + docuNo + "'";
+                            tranSQLCmd.CommandText = "delete asyalert where funcno='GR_GR_OT' and refno=@docuNo;update arepappsendh set dook=1 where repapposno=@docuNo";
                             tranSQLCmd.ExecuteNonQuery();
 
                             strSql = FlowConfirm(docuNo, 1, tranSQLCmd);
-                            if (TypeCheck.SubString(strSql, 0, 2) == "er") goto DBerror;
+                            if (TypeCheck.SubString(strSql, 0, 2) == "er") { SqlHelper.SqlRollback(tranSQLCmd); return strSql; }
                         }
                         else
                         {
-                            tranSQLCmd.CommandText = "delete asyalert where funcno='GR_GR_OT' and refno='" + docuNo + "'";
+                            tranSQLCmd.CommandText = "delete asyalert where funcno='GR_GR_OT' and refno=@docuNo";
                             tranSQLCmd.ExecuteNonQuery();
 
-                            tranSQLCmd.CommandText = "insert asyalert(refno,funcno,reffld,dotype,refby,refcreateby,remark)values('" + docuNo + "','GR_GR_OT','repapposno','" + vAlert.GetNextFlow(tranSQLCmd, Funcno, "m") + "',N'" + Parent.GetAttribute("createby") + "',N'" + Parent.GetAttribute("createby") + "',N'" + Parent.GetAttribute("lasteditby") + ERPConfig.GetString("modifyno") + "')";
+                            tranSQLCmd.CommandText = "insert asyalert(refno,funcno,reffld,dotype,refby,refcreateby,remark)values(@docuNo,'GR_GR_OT','repapposno','" + vAlert.GetNextFlow(tranSQLCmd, Funcno, "m") + "',@createby,@createby,@modifyremark)";
                             tranSQLCmd.ExecuteNonQuery();
                         }
                         break;
@@ -381,7 +404,7 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
             dbCommand.CommandType = CommandType.Text;
             dbCommand.Parameters.AddRange(whereParams.ToArray());
             
-                dbCommand.CommandText="select * from arepappsend_v "+strWhere+" ;select * from abaprodunit_v inner join  (select  partno from arepappsend_v "+strWhere2+") f on abaprodunit_v.partno=f.partno" ;
+                dbCommand.CommandText="select * from arepappsend_v "+strWhere+" ;select * from abaprodunit_v inner join  (select distinct partno from arepappsend_v "+strWhere2+") f on abaprodunit_v.partno=f.partno" ;
                 DataSet MainDS = new DataSet();
                 SqlDataAdapter da = new SqlDataAdapter(dbCommand);
                 da.Fill(MainDS);
@@ -442,9 +465,11 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
 
         try
         {
+            command.Parameters.Clear();
+            command.Parameters.AddWithValue("@otSendno", otSendno);
             command.CommandText ="select b.monthtran,b.acno,a.ptot,convert(varchar(10),a.dodt,121),a.volno,"+
                 "a.custno,a.curcode,a.otot,a.otax,a.excrate,a.cpno,a.ptax from arepappsendh a left outer join "+
-                "aaccust b on a.custno=b.custno where a.repapposno='" + otSendno + "'";
+                "aaccust b on a.custno=b.custno where a.repapposno=@otSendno";
                 DataSet _right = new DataSet();
                 SqlDataAdapter _sqlDA = new SqlDataAdapter(command);
                 _sqlDA.Fill(_right);
@@ -487,7 +512,7 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
                  "a.oseqno,a.unit,a.unitrate,a.salerate,e.custno,a.fmvendno from arepappsendi a "+
                  "left outer join abaproddocu b on a.partno=b.partno left outer join abaprodtype c "+
                 "on b.mattpno=c.mattpno left outer join aacvend d on a.fmvendno=d.vendno "+
-                "inner join arepappsendh e on a.repapposno=e.repapposno  where a.repapposno='"+ otSendno + "'";
+                "inner join arepappsendh e on a.repapposno=e.repapposno  where a.repapposno=@otSendno";
                 _right = new DataSet();
                 _sqlDA = new SqlDataAdapter(command);
                 _sqlDA.Fill(_right);
@@ -512,8 +537,7 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
                     {
                         command.CommandText ="insert aaccpp(cpno,volno,custno,curtype,dodt,pcredit,pdebit,"+
                         "createby,lasteditby,fromtable,fromfld,fromref,cpnofld)values('" + cpNo + "','" + volNo + "','" + custno + 
-                        "',1,'" + chgDate.ToString("yyyy/MM/dd") + "'," + ptot + "," + ptot + ",'SYSTEMTRAN','SYSTEMTRAN','arepappsendh','repapposno','"+
-                        otSendno +"','cpno') ;delete from asyalert where funcno='AC_VO_MAKEALL' and refno='"+cpNo +
+                        "',1,'" + chgDate.ToString("yyyy/MM/dd") + "'," + ptot + "," + ptot + ",'SYSTEMTRAN','SYSTEMTRAN','arepappsendh','repapposno',@otSendno,'cpno') ;delete from asyalert where funcno='AC_VO_MAKEALL' and refno='"+cpNo +
                         "' ;insert asyalert(refno,funcno,reffld,dotype,refby,refcreateby,remark)values('"+cpNo +
                         "','AC_VO_MAKEALL','cpno','"+vAlert.GetNextFlow(command,"AC_VO_MAKEALL","m")+
                         "','SYSTEMTRAN','SYSTEMTRAN',N'" + ERPConfig.GetString("otsendacno") + "')" ;
@@ -523,8 +547,7 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
                     {
                         command.CommandText ="insert aaccpp(cpno,volno,custno,curtype,dodt,pcredit,pdebit,"+
                         "createby,lasteditby,dook,fromtable,fromfld,fromref,cpnofld)values('" + cpNo + "','" + volNo + "','" + custno + 
-                        "',1,'" + chgDate.ToString("yyyy/MM/dd") + "'," + ptot + "," + ptot + ",'SYSTEMTRAN','SYSTEMTRAN',1,'arepappsendh','repapposno','"+
-                        otSendno +"','cpno')" ;
+                        "',1,'" + chgDate.ToString("yyyy/MM/dd") + "'," + ptot + "," + ptot + ",'SYSTEMTRAN','SYSTEMTRAN',1,'arepappsendh','repapposno',@otSendno,'cpno')" ;
                         command.ExecuteNonQuery();
                     }
                     partCnt = 1;
@@ -545,7 +568,7 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
                         command.ExecuteNonQuery();
 
                     }
-                    command.CommandText ="update arepappsendh set cpno='"+cpNo +"' where repapposno='"+otSendno +"'";
+                    command.CommandText ="update arepappsendh set cpno='"+cpNo +"' where repapposno=@otSendno";
                     command.ExecuteNonQuery();
                     
                 }
@@ -584,16 +607,14 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
             {
                 if (acYN && cpNo.Trim()!="")
                 {
-                    command.CommandText = "select top 1 cpno from aaccpp where fromtable='arepappsendh' and fromref='" + otSendno +
-                                        "' and cpno='" + cpNo + "' and (brec>0 or crec>0 or drec>0 or erec>0)";
+                    command.CommandText = "select top 1 cpno from aaccpp where fromtable='arepappsendh' and fromref=@otSendno and cpno='" + cpNo + "' and (brec>0 or crec>0 or drec>0 or erec>0)";
                     if (command.ExecuteScalar()!=null)
                     {
                         return "er:10";
                     }
                     else
                     {
-                        command.CommandText = "select cpno from aaccpp where fromtable='arepappsendh' and fromref='" + otSendno +
-                                            "' and cpno='" + cpNo + "'";
+                        command.CommandText = "select cpno from aaccpp where fromtable='arepappsendh' and fromref=@otSendno and cpno='" + cpNo + "'";
                         if (command.ExecuteScalar() != null)
                         {
                             command.CommandText = "delete from asyalert where refno='" + cpNo +
@@ -601,7 +622,7 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
                                                 "delete from aaccpi where cpno='" + cpNo +
                                                 "';delete from aaccpidohist where cpno='" + cpNo +
                                                 "';delete from aaccpp where cpno='" + cpNo +
-                                                "';update arepappsendh set cpno='' where repapposno='" + otSendno + "'";
+                                                "';update arepappsendh set cpno='' where repapposno=@otSendno";
                             command.ExecuteNonQuery();
                         }
                         
