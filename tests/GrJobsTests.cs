@@ -210,11 +210,21 @@ namespace Tests
             Assert.Equal("6", bought.GetAttribute("reqqty"));
             Assert.Equal("True", Post("Repapprireqsave_REXML.aspx", Rows("editmode='2' seqno='" + bought.GetAttribute("seqno") + "' duedt='2026-12-20' reqqty='8' oprice='2' curcode='RMB' exrate='1' vendno='V1' shiptono='' remark='r'")));
 
-            string first = "";
+            string first = "", failing = "";
             foreach (XmlElement r in Select(Open(web, "/alroto/GR/Repapprireqitem.aspx"), "//z:row"))
-                if (r.GetAttribute("oseqno") == line1) first += r.OuterXml;
+                if (r.GetAttribute("oseqno") == line1)
+                {
+                    r.SetAttribute("partdesc", "O'Ring");
+                    first += r.OuterXml;
+                    if (r.GetAttribute("routetype") == "") r.SetAttribute("vendno", new string('V', 30));
+                    failing += r.OuterXml;
+                }
+            // The purchase group fails (its vendor is longer than the column): the production order is not kept either.
+            Assert.Equal("False", Post("Repapprireqzhuan.aspx?dodate=2026-12-14&refno=RF&lstyle=1", "<xml " + Ns + "><rs:data>" + failing + "</rs:data></xml>"));
+            Assert.Equal(0, Convert.ToInt32(Scalar("select count(*) from apdprodi where orefno='" + no + "'")));
             Assert.Equal("True", Post("Repapprireqzhuan.aspx?dodate=2026-12-14&refno=RF&lstyle=1", "<xml " + Ns + "><rs:data>" + first + "</rs:data></xml>"));
             Assert.Equal(6.0, Scalar("select pdqty from apdprodi where orefno='" + no + "'"));
+            Assert.Equal("O'Ring", Scalar("select partdesc from apdprodi where orefno='" + no + "'"));
             Assert.Equal(8.0, Scalar("select qty from apupuri where orefno='" + no + "'"));
             Assert.Equal(true, Scalar("select zhuan from arepapprii where repapprino='" + no + "' and sortno=1"));
 
@@ -244,7 +254,7 @@ namespace Tests
                     "' oreftype='repappos' fmvendno='' createby='job' lasteditby='job' taxprice='5'/>";
             }
             string head = "repapposno='' dodt='2026-12-14' duedt='2026-12-14' custno='" + cust + "' curcode='RMB' excrate='1' taxtype='1' taxrate='0' psum='30' ptax='0' ptot='30' osum='30' otax='0' otot='30' otaxchg='0' " +
-                "ftran='0' fsecure='0' fcust='0' fpostal='0' fproc='0' fshiptime='' createby='job' lasteditby='job' volno='" + cust + "' ptaxchg='0' tranfrom=''";
+                "ftran='0' fsecure='0' fcust='0' fpostal='0' fproc='' fshiptime='' createby='job' lasteditby='job' volno='" + cust + "' ptaxchg='0' tranfrom=''";
             string reply = Post("Repappsendh_edit_save.aspx", "<xml " + Ns + "><rs:data><z:row editmode='1' " + head + ">" + items + "</z:row></rs:data></xml>");
             Assert.StartsWith("ok:", reply);
             string no = reply.Substring(3);
@@ -257,9 +267,26 @@ namespace Tests
             Assert.Equal(2, Select(VAgrsendXML.GetItem(no, DBStr), "//rs:data/z:row/z:row[@oseqno]").Count);
             Assert.Equal(0, Select(Post("pickgpReXML.aspx", "<r><SEARCH fcustno='" + cust + "' tcustno='" + cust + "' style='1'/></r>"), "//rs:data/z:row[@repapprino]").Count);
 
+            // A voucher already processed can't be undone: editing or deleting the shipment is refused whole.
+            Scalar("update aaccpp set brec=1 where cpno='" + cpno + "'");
+            string edit = "<xml " + Ns + "><rs:data><z:row editmode='2' " + head.Replace("repapposno=''", "repapposno='" + no + "'").Replace("ptot='30'", "ptot='31'") + "/></rs:data></xml>";
+            Assert.Equal("er:10", Post("Repappsendh_edit_save.aspx", edit));
+            Assert.Equal("er:10", Post("Repappsendh_edit_save.aspx", edit.Replace("editmode='2'", "editmode='3'")));
+            Assert.Equal(30.0, Scalar("select ptot from arepappsendh where repapposno='" + no + "'"));
+            Assert.Equal(4.0, Scalar("select finqty from arepapprii where repapprino='" + approval + "' and partno='" + partA + "'"));
+            Scalar("update aaccpp set brec=0 where cpno='" + cpno + "'");
+            string line = Seqno("arepappsendi", "repapposno='" + no + "' and partno='" + partA + "'");
+            Assert.Equal("ok:" + no, Post("Repappsendh_edit_save.aspx", edit.Replace("/></rs:data>", "><z:row editmode='0' seqno='" + line + "' sortno=''/></z:row></rs:data>")));
+            Assert.Equal(0, Convert.ToInt32(Scalar("select sortno from arepappsendi where repapposno='" + no + "' and partno='" + partA + "'")));
+
             Assert.Equal("ok:" + no, Post("Repappsendh_edit_save.aspx", "<xml " + Ns + "><rs:data><z:row editmode='3' deldoby='job' custname='x' " + head.Replace("repapposno=''", "repapposno='" + no + "'") + "/></rs:data></xml>"));
             Assert.Equal(0.0, Scalar("select finqty from arepapprii where repapprino='" + approval + "' and partno='" + partA + "'"));
             Assert.Null(Scalar("select cpno from aaccpp where cpno='" + cpno + "'"));
+
+            // A customer unknown to accounting stops the confirmation, and nothing of the shipment stays.
+            string stranger = Unique("X");
+            Assert.Equal("err", Post("Repappsendh_edit_save.aspx", "<xml " + Ns + "><rs:data><z:row editmode='1' " + head.Replace(cust, stranger) + ">" + items + "</z:row></rs:data></xml>"));
+            Assert.Equal(0, Convert.ToInt32(Scalar("select count(*) from arepappsendh where custno='" + stranger + "'")));
         }
 
         [Fact]
@@ -273,6 +300,9 @@ namespace Tests
             Assert.Contains("custno=\"" + cust + "\"", File.ReadAllText(file));
             Assert.Equal("ok", VAgrsumXML.GetDateXML(cust, cust, "", "", "2026-12-14", "2026-12-14", "", "", "", "", "0", "1", file, DBStr));
             Assert.Contains("psum=\"", File.ReadAllText(file));
+            Scalar("update arepapprih set dodt='2026-12-14 10:30' where repapprino='" + Approval(Item(partA, 1, 1)) + "'");
+            Assert.Equal("ok", VAgrsumXML.GetDateXML(cust, cust, "", "", "2026-12-14", "2026-12-14", "", "", "", "", "0", "0", file, DBStr));
+            Assert.Equal(1, Select(File.ReadAllText(file), "//z:row").Count);
             Assert.Equal("ok", VAgrsumXML.GetpdXML(cust, cust, "", "", "", "", "", "", partA, partA, "0", "0", file, DBStr));
             XmlNodeList rows = Select(File.ReadAllText(file), "//z:row");
             Assert.Equal(1, rows.Count);

@@ -19,6 +19,7 @@ namespace renrato.Components.GR
         public static string GetBomXML(string Seqno, string DBStr)
         {
             XmlDocument lDom = new XmlDocument();
+            SqlCommand cmd = null;
             try
             {
                 // havebom and ifchk are 0/1 flags showing whether the child part has its own bill
@@ -57,7 +58,7 @@ namespace renrato.Components.GR
 
                 // This command is only opened and ended here; the per-row lookups below use DBStr
                 // and are not run on it.
-                SqlCommand cmd = SqlHelper.GetCommand1(DBStr);
+                cmd = SqlHelper.GetCommand1(DBStr);
 
                 // One extra query per row: that part's unit rows are imported whole as an rs:data
                 // child of the row, so a list of N rows costs N+1 queries.
@@ -84,6 +85,7 @@ namespace renrato.Components.GR
             }
             catch
             {
+                if (cmd != null) SqlHelper.EndCommand(cmd);
                 return "error";
             }
         }

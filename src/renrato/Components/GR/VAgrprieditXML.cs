@@ -217,6 +217,7 @@ namespace renrato.Components.GR
                     switch (ndtmp.GetAttribute("editmode"))
                     {
                         case "1":				//新增
+                            batno = "";
                             command.CommandText = "select odbatnolike from asycomppara2";
                             outValue = command.ExecuteScalar();
                             if (ndtmp.GetAttribute("batno").Trim().Length == 0) //需要生成

@@ -160,9 +160,8 @@ namespace renrato.Components.GR {
 					cmd.CommandText="delete from arepapprireqi "+sqlwhere;					
 					cmd.ExecuteNonQuery();
 				}
-         		// The approval flows start only after commit, each on its own connection string. A
-         		// failure there is caught below, where the rollback runs on a command whose
-         		// transaction is already committed.
+         		// The approval flows start only after commit, each on its own connection string;
+         		// DoWithFlow answers a failure rather than throwing it into the rollback below.
          		SqlHelper.SqlCommit(cmd);
                 VasyDoFlow x;
                 if (finalseqno != "")
@@ -270,10 +269,9 @@ namespace renrato.Components.GR {
 			double dseq=0;
 			int iseq=0;
 
-			// Every apostrophe in the input is doubled before parsing. Attribute values read from
-			// lDom keep the doubled form, including those placed into the XPath filters and
-			// attributes below.
-			lDom.LoadXml(strCON.Replace("'","''"));
+			// Attribute values are kept as typed: the statements below take them as parameters, and
+			// the XPath filters quote currency and vendor with double quotes.
+			lDom.LoadXml(strCON);
 			// lxDomq is a copy whose first child under the xml element is replaced by an empty
 			// rs:data element. It is the template that each generated order document is cloned
 			// from.
@@ -358,7 +356,7 @@ namespace renrato.Components.GR {
 						// production order. The other rows with the same currency and vendor form
 						// one purchase order.
 						if (myelement.GetAttribute("routetype")=="#" || myelement.GetAttribute("routetype")=="$") {
-							if (fromWhere=="aodreqtempi") pynodes = lDom.SelectNodes("//z:row[@curcode='"+myelement.GetAttribute("curcode")+"' and @zhuan='no' and @vendno='"+myelement.GetAttribute("vendno")+"' and (@routetype='#' or @routetype='$') and @selected='1']",ns); else pynodes = lDom.SelectNodes("//z:row[@curcode='"+myelement.GetAttribute("curcode")+"' and @zhuan='no' and @vendno='"+myelement.GetAttribute("vendno")+"' and (@routetype='#' or @routetype='$')]",ns);
+							if (fromWhere=="aodreqtempi") pynodes = lDom.SelectNodes("//z:row[@curcode=\""+myelement.GetAttribute("curcode")+"\" and @zhuan='no' and @vendno=\""+myelement.GetAttribute("vendno")+"\" and (@routetype='#' or @routetype='$') and @selected='1']",ns); else pynodes = lDom.SelectNodes("//z:row[@curcode=\""+myelement.GetAttribute("curcode")+"\" and @zhuan='no' and @vendno=\""+myelement.GetAttribute("vendno")+"\" and (@routetype='#' or @routetype='$')]",ns);
 
 							// The header is a shallow copy of the group's first row, so its exrate
 							// is used for the header psum.
@@ -439,15 +437,16 @@ namespace renrato.Components.GR {
 
 							xmyelement.AppendChild(xDom.ImportNode(hmyelement,true));
 							
-							str=renrato.Components.PD.VApdprod.SaveItem(DBStr,xDom.InnerXml);
-							// Any result not starting with "ok" rolls back the deletions and zhuan
-							// updates made on cmd and fails the whole call.
+							str=renrato.Components.PD.VApdprod.SaveItem(DBStr,xDom.InnerXml,cmd);
+							// The order is saved in cmd's transaction, so any result not starting
+							// with "ok" rolls back the orders, deletions and zhuan updates made on
+							// cmd and fails the whole call.
 							if (TypeCheck.SubString(str,0,2)!="ok") {
 								SqlHelper.SqlRollback(cmd);
 								return "False";
 							}
 						} else {
-							if (fromWhere=="aodreqtempi") pynodes = lDom.SelectNodes("//z:row[@curcode='"+myelement.GetAttribute("curcode")+"' and @zhuan='no' and @vendno='"+myelement.GetAttribute("vendno")+"' and (@routetype!='$' and @routetype!='#') and @selected='1']",ns); else pynodes = lDom.SelectNodes("//z:row[@curcode='"+myelement.GetAttribute("curcode")+"' and @zhuan='no' and @vendno='"+myelement.GetAttribute("vendno")+"' and (@routetype!='$' and @routetype!='#')]",ns);
+							if (fromWhere=="aodreqtempi") pynodes = lDom.SelectNodes("//z:row[@curcode=\""+myelement.GetAttribute("curcode")+"\" and @zhuan='no' and @vendno=\""+myelement.GetAttribute("vendno")+"\" and (@routetype!='$' and @routetype!='#') and @selected='1']",ns); else pynodes = lDom.SelectNodes("//z:row[@curcode=\""+myelement.GetAttribute("curcode")+"\" and @zhuan='no' and @vendno=\""+myelement.GetAttribute("vendno")+"\" and (@routetype!='$' and @routetype!='#')]",ns);
 
 							hmyelement=(XmlElement)pynodes[0].CloneNode(false);
 							hmyelement.SetAttribute("puno","");
@@ -525,7 +524,7 @@ namespace renrato.Components.GR {
 							
 							xmyelement.AppendChild(xDom.ImportNode(hmyelement,true));
 							
-							str=renrato.Components.PU.VApupur.SaveItem(xDom,DBStr);
+							str=renrato.Components.PU.VApupur.SaveItem(xDom,DBStr,cmd);
 							if (TypeCheck.SubString(str,0,2)!="ok") {
 								SqlHelper.SqlRollback(cmd);
 								return "False";

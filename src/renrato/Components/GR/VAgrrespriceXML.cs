@@ -45,7 +45,7 @@ namespace renrato.Components.GR
                 ldataroot.AppendChild(passDataRow);
                 
 
-                return lInDom.InnerXml;
+                return litemDom.InnerXml;
 			}
 			catch( Exception e )
 			{

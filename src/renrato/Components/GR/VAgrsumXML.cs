@@ -168,9 +168,10 @@ namespace renrato.Components.GR
                 {
                     case "0":	//顯示總量
 
-                        // left(dodt,11) cuts the datetime down to its day part, so totals group
-                        // per day. The loop below then rewrites it as yyyy/MM/dd.
-                        sqlStr1 = "select psum=sum(d.psum),dodt=left(d.dodt,11),ptax=sum(d.ptax),ptot=sum(d.ptot) from arepapprih d " + sqlStr + " group by dodt";
+                        // left(dodt,11) cuts the datetime down to its day part, and the rows are
+                        // grouped by it, so totals group per day. The loop below then rewrites it
+                        // as yyyy/MM/dd.
+                        sqlStr1 = "select psum=sum(d.psum),dodt=left(d.dodt,11),ptax=sum(d.ptax),ptot=sum(d.ptot) from arepapprih d " + sqlStr + " group by left(d.dodt,11)";
                         DataSet Ds = SqlHelper.ExecuteDataset(DBStr, CommandType.Text, sqlStr1, parms.ToArray());
 
                         doc = ConvertXml.NodesToAttributes(Ds);

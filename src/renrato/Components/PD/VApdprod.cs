@@ -15,17 +15,18 @@ namespace renrato.Components.PD
 		/// <summary>
 		/// Saves a new order (editmode 1): the header z:row with its line z:rows nested in it. It
 		/// is numbered by the key PDPROD_NO and the order date. Answers "ok:" and the number, or
-		/// the error.
+		/// the error. Given tranCmd, the order is saved in its transaction, which the caller ends.
 		/// </summary>
-		public static string SaveItem(string DBStr, string xml)
+		public static string SaveItem(string DBStr, string xml, SqlCommand tranCmd = null)
 		{
 			XmlDocument doc = new XmlDocument();
 			doc.LoadXml(xml);
 			XmlNamespaceManager ns = ConvertXml.getNamespaceManager_rsz(doc.NameTable);
 			XmlElement h = (XmlElement)doc.SelectSingleNode("//rs:data/z:row", ns);
-			SqlCommand cmd = SqlHelper.GetTranCommand1(DBStr);
+			SqlCommand cmd = tranCmd ?? SqlHelper.GetTranCommand1(DBStr);
 			try
 			{
+				cmd.Parameters.Clear();
 				if (h.GetAttribute("editmode") != "1") throw new ArgumentException("Only new production orders are saved here.");
 				DateTime dodt = TypeCheck.IsDate(h.GetAttribute("dodt")) ? Convert.ToDateTime(h.GetAttribute("dodt")) : DateTime.Today;
 				string pdno = new VasySeqNo().NextSeqno("PDPROD_NO", dodt, cmd);
@@ -55,12 +56,12 @@ namespace renrato.Components.PD
 					cmd.Parameters.AddWithValue("@duedt", Convert.ToDateTime(TypeCheck.SubString(m.GetAttribute("duedt"), 0, 10)));
 					cmd.ExecuteNonQuery();
 				}
-				SqlHelper.SqlCommit(cmd);
+				if (tranCmd == null) SqlHelper.SqlCommit(cmd);
 				return "ok:" + pdno;
 			}
 			catch (Exception ex)
 			{
-				SqlHelper.SqlRollback(cmd);
+				if (tranCmd == null) SqlHelper.SqlRollback(cmd);
 				return ex.Message;
 			}
 		}

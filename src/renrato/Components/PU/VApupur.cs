@@ -15,15 +15,16 @@ namespace renrato.Components.PU
 		/// <summary>
 		/// Saves a new order (editmode 1): the header z:row with its line z:rows nested in it. It
 		/// is numbered by the key PUPUR_NO and the order date. Answers "ok:" and the number, or
-		/// the error.
+		/// the error. Given tranCmd, the order is saved in its transaction, which the caller ends.
 		/// </summary>
-		public static string SaveItem(XmlDocument doc, string DBStr)
+		public static string SaveItem(XmlDocument doc, string DBStr, SqlCommand tranCmd = null)
 		{
 			XmlNamespaceManager ns = ConvertXml.getNamespaceManager_rsz(doc.NameTable);
 			XmlElement h = (XmlElement)doc.SelectSingleNode("//rs:data/z:row", ns);
-			SqlCommand cmd = SqlHelper.GetTranCommand1(DBStr);
+			SqlCommand cmd = tranCmd ?? SqlHelper.GetTranCommand1(DBStr);
 			try
 			{
+				cmd.Parameters.Clear();
 				if (h.GetAttribute("editmode") != "1") throw new ArgumentException("Only new purchase orders are saved here.");
 				DateTime dodt = TypeCheck.IsDate(h.GetAttribute("dodt")) ? Convert.ToDateTime(h.GetAttribute("dodt")) : DateTime.Today;
 				string puno = new VasySeqNo().NextSeqno("PUPUR_NO", dodt, cmd);
@@ -51,12 +52,12 @@ namespace renrato.Components.PU
 					cmd.Parameters.AddWithValue("@duedate", Convert.ToDateTime(m.GetAttribute("duedate")));
 					cmd.ExecuteNonQuery();
 				}
-				SqlHelper.SqlCommit(cmd);
+				if (tranCmd == null) SqlHelper.SqlCommit(cmd);
 				return "ok:" + puno;
 			}
 			catch (Exception ex)
 			{
-				SqlHelper.SqlRollback(cmd);
+				if (tranCmd == null) SqlHelper.SqlRollback(cmd);
 				return ex.Message;
 			}
 		}
