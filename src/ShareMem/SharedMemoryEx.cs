@@ -12,7 +12,7 @@ namespace ShareMem
     {
         private const int msgmemsize =512;
         private const string CHANGESIZE = "ChangeSize";
-        private const char SpliteChar = ':';
+        private const char SplitChar = ':';
         private bool creator;
         private SharedMemory msgmem;
         private string msgmemname;
@@ -160,7 +160,7 @@ namespace ShareMem
 
         private void SendChangeMsg(int length)
         {
-            msgmem.CopyFrom(CHANGESIZE + SpliteChar + length);
+            msgmem.CopyFrom(CHANGESIZE + SplitChar + length);
         }
         public override void CopyTo(byte[] destination, int startIndex, int length)
         {
@@ -194,7 +194,7 @@ namespace ShareMem
         private int ReceiveChangeMsg()
         {
             string s = msgmem.CopyToString();
-            string[] values = s.Split(SpliteChar);
+            string[] values = s.Split(SplitChar);
             if (values.Length != 2 || values[0] != CHANGESIZE)
             {
                 return 0;
@@ -207,12 +207,12 @@ namespace ShareMem
         /// </summary>
         private static string GetMsgMemName(string Name)
         {
-            byte[] Nameb = new byte[5];
+            byte[] NamePrefix = new byte[5];
             byte[] namebytes = System.Text.Encoding.Unicode.GetBytes(Name);
-            Array.Copy(namebytes, 0, Nameb, 0, namebytes.Length >= Nameb.Length ? Nameb.Length : namebytes.Length);
-            for (int i = 0; i < Nameb.Length; i++)
+            Array.Copy(namebytes, 0, NamePrefix, 0, namebytes.Length >= NamePrefix.Length ? NamePrefix.Length : namebytes.Length);
+            for (int i = 0; i < NamePrefix.Length; i++)
             {
-                Name += Nameb[i];
+                Name += NamePrefix[i];
             }
             return Name;
         }
