@@ -22,9 +22,9 @@ namespace Calibration
         {
             try
             {
-                Assembly Assembly;
-                Assembly = Assembly.LoadFrom("D:\\Ace\\Bin\\LogBin\\AceSample.dll".Replace('\\', System.IO.Path.DirectorySeparatorChar));
-                rTypeAceControl = Assembly.GetType("AceSample.AceControl");
+                Assembly AceAssembly;
+                AceAssembly = Assembly.LoadFrom("D:\\Ace\\Bin\\LogBin\\AceSample.dll".Replace('\\', System.IO.Path.DirectorySeparatorChar));
+                rTypeAceControl = AceAssembly.GetType("AceSample.AceControl");
 
                 propDS = rTypeAceControl.GetProperty("DS");
                 // Reads DS from the supplied object through the type loaded above; GetProperty

@@ -303,10 +303,8 @@ namespace Calibration
 			foreach (DataRow row in DS.Tables[CoefTab].Rows)
 			{	
 				string strLabel;
-				int num = 0;
 				strLabel = row["Label"].ToString().ToLower();	
-				if(strLabel == "ch1") num = 0;
-				else break;
+				if(strLabel != "ch1") break;
 				strLabel = row["K"].ToString();	
 				// float.Parse uses the current culture, so a value stored under a different
 				// decimal separator would fail here.
@@ -379,9 +377,6 @@ namespace Calibration
 			foreach (DataRow row in DS.Tables[TabLabel].Rows)
 			{	
 				string str;
-				int num = 0;
-				str = row["Label"].ToString().ToLower();
-				if(str == "ch1") num = 0;				
 
 				CurveName = row["CurveName"].ToString();
 				CurveUnit = row["CurveUnit"].ToString();
@@ -443,15 +438,15 @@ namespace Calibration
 		/// </summary>
 		private void UpdateCoefTable()
 		{
-			string TabLabel = "ch1";
+			string RowLabel = "ch1";
 			DataColumn[] keys= new DataColumn[1];
 			keys[0] = DS.Tables[CoefTab].Columns["Label"];
 			DS.Tables[CoefTab].PrimaryKey = keys;
-			DataRow row = DS.Tables[CoefTab].Rows.Find(TabLabel);
+			DataRow row = DS.Tables[CoefTab].Rows.Find(RowLabel);
 			if(row ==null)
 			{	
 				row = DS.Tables[CoefTab].NewRow();
-				row["Label"]= TabLabel;
+				row["Label"]= RowLabel;
 				DS.Tables[CoefTab].Rows.Add(row);
 			}				
 			row["K"] =K;
@@ -487,14 +482,14 @@ namespace Calibration
 		{			
 			DataRow  row;
 			DataColumn[] keys= new DataColumn[1];
-			string   str = "ch1";
+			string   RowLabel = "ch1";
 			keys[0] = DS.Tables[TabLabel].Columns["Label"];
 			DS.Tables[TabLabel].PrimaryKey = keys;
-			row = DS.Tables[TabLabel].Rows.Find(str);
+			row = DS.Tables[TabLabel].Rows.Find(RowLabel);
 			if(row ==null)
 			{	
 				row = DS.Tables[TabLabel].NewRow();
-				row["Label"]= str;
+				row["Label"]= RowLabel;
 				DS.Tables[TabLabel].Rows.Add(row);
 			}
 			row["CurveName"] = CurveName;
@@ -518,7 +513,7 @@ namespace Calibration
 			row["HIGH_PROJ"] = HIGH_PROJ.ToString();												
 			row["HIGH_ERROR"] = HIGH_ERROR.ToString();
 			
-			row["RecordDot"] = (float)RecordDot;
+			row["RecordDot"] = RecordDot;
 			
 			SaveCaliData(TabLabel);
 		}

@@ -165,8 +165,7 @@ namespace Calibration
                 DataRow rowOrigin = AceCtrl.DS.Tables["ORIGIN"].Rows.Find(CalibString);
                 if (rowOrigin != null)
                 {
-                    int OriginIndex = int.Parse(rowOrigin["ORIGININDEX"].ToString());
-                    ptrOrigin = OriginIndex;
+                    ptrOrigin = int.Parse(rowOrigin["ORIGININDEX"].ToString());
                     Cali.CurveName = AceCtrl.DS.Tables["CURVE"].Rows[CurveNo[i]]["LABEL"].ToString();
                     Cali.CurveUnit = AceCtrl.DS.Tables["CURVE"].Rows[CurveNo[i]]["UNIT"].ToString();
                     Cali.Orig1Name = AceCtrl.DS.Tables["CURVE"].Rows[CurveNo[i]]["ORIG1"].ToString();
@@ -393,30 +392,30 @@ namespace Calibration
         }
         void InitToolNum()
         {
-            string[] CaliFileName = System.IO.Directory.GetFiles(CaliFilePath);
+            string[] CaliFiles = System.IO.Directory.GetFiles(CaliFilePath);
             comboBoxToolSN.Items.Clear();
             comboBoxRadioSN.Items.Clear();
-            foreach (string FileName in CaliFileName)
+            foreach (string FileName in CaliFiles)
             {
 
 
                 if (System.IO.Path.GetExtension(FileName).ToLower() == ".cali")
                 {
-                    string RenameString = System.IO.Path.GetFileNameWithoutExtension(FileName);
+                    string ToolSN = System.IO.Path.GetFileNameWithoutExtension(FileName);
                     // Splits on the last '&', so a tool number may itself contain '&'. A .cali
                     // name without '&' makes Substring(0, -1) throw.
-                    string RadioSN = RenameString.Substring(RenameString.LastIndexOf('&') + 1);
-                    RenameString = RenameString.Substring(0, RenameString.LastIndexOf('&'));
+                    string RadioSN = ToolSN.Substring(ToolSN.LastIndexOf('&') + 1);
+                    ToolSN = ToolSN.Substring(0, ToolSN.LastIndexOf('&'));
                     // Tool and source lists are filled in parallel, one entry per file, so a tool
                     // with several sources appears several times.
-                    comboBoxToolSN.Items.Add(RenameString);
+                    comboBoxToolSN.Items.Add(ToolSN);
                     comboBoxRadioSN.Items.Add(RadioSN);
                 }
             }
             if (comboBoxToolSN.Items.Count > 0)
             {
                 // Selecting index 0 fires comboBoxToolSN_SelectedIndexChanged, which loads a file
-                // before the source list gets its selection on 384, using whatever source text is
+                // before the source list gets its selection below, using whatever source text is
                 // current.
                 comboBoxToolSN.SelectedIndex = 0;
                 buttonPrint.Enabled = true;
@@ -463,17 +462,17 @@ namespace Calibration
         }
         void ComputeKB()
         {
-            float UserHightStd;
+            float CaliDiff;
             if (Cali.type == CaliType.Calibrate || Cali.type == CaliType.Input)
             {
-                UserHightStd = Cali.HIGH_CALI - Cali.LOW_CALI;
+                CaliDiff = Cali.HIGH_CALI - Cali.LOW_CALI;
                 // Equal background and jig readings would divide by zero; the divisor becomes 1,
                 // so K simply equals HIGH_STD.
-                if (UserHightStd == 0) UserHightStd = 1;
+                if (CaliDiff == 0) CaliDiff = 1;
                 // Coefficient maps the jig-minus-background difference onto the jig standard.
                 // Example: background 20, jig 80, standard 120 gives K = 120 / 60 = 2, LOW_PROJ
                 // 40, HIGH_PROJ 160, whose difference equals the standard.
-                Cali.K = Cali.HIGH_STD / UserHightStd;
+                Cali.K = Cali.HIGH_STD / CaliDiff;
                 Cali.B = 0.0f;
                 Cali.LOW_PROJ = Cali.LOW_CALI * Cali.K;
                 Cali.HIGH_PROJ = Cali.HIGH_CALI * Cali.K;
@@ -682,21 +681,21 @@ namespace Calibration
 
         private void MenuItemPrintCurrent_Click(System.Object sender, System.EventArgs e)
         {
-            int CaliTypeInde = -1;
+            int CaliTypeIndex = -1;
             // Master, input and default share report index 0; the three check types map to 1, 2
             // and 3.
             switch (Cali.type)
             {
                 case CaliType.Calibrate: case CaliType.Input: case CaliType.Default:
-                    CaliTypeInde = 0; break;
-                case CaliType.Verify: CaliTypeInde = 1; break;
-                case CaliType.Before: CaliTypeInde = 2; break;
-                case CaliType.After: CaliTypeInde = 3; break;
+                    CaliTypeIndex = 0; break;
+                case CaliType.Verify: CaliTypeIndex = 1; break;
+                case CaliType.Before: CaliTypeIndex = 2; break;
+                case CaliType.After: CaliTypeIndex = 3; break;
             }
-            PrintReport(CaliTypeInde, false);
+            PrintReport(CaliTypeIndex, false);
         }
 
-        private void PrintReport(int CaliTypeInde,bool AllPrintFlag)
+        private void PrintReport(int CaliTypeIndex,bool AllPrintFlag)
         {
             try
             {
@@ -714,7 +713,7 @@ namespace Calibration
 
                     Param = new object[3];
                     Param[0] = FileName;
-                    Param[1] = CaliTypeInde;
+                    Param[1] = CaliTypeIndex;
                     Param[2] = AllPrintFlag;
                     // Plug-in receives the file name, the report index and the print-all flag, in
                     // that order.
