@@ -38,8 +38,8 @@ namespace renrato.Components.GR
                     XmlDocument unitDom = renrato.Components.common.ConvertXml.NodesToAttributes(Dset);
                     XmlNamespaceManager unitNsmgr = renrato.Components.common.ConvertXml.getNamespaceManager_rsz(unitDom.NameTable);
                     XmlElement row = (XmlElement)unitDom.SelectSingleNode("//rs:data", unitNsmgr);
-                    XmlNode newLitigantNode = lDom.ImportNode(row, true);
-                    el.AppendChild(newLitigantNode);
+                    XmlNode unitNode = lDom.ImportNode(row, true);
+                    el.AppendChild(unitNode);
                 }
                 Dset.Dispose();
                 Dset1.Dispose();

@@ -95,7 +95,7 @@ namespace renrato.Components.GR
             string strEditMode ="";
 			string repapprino="",histno="",batno="",repairrefno="";
 			DateTime dttmp;
-			bool checkfalg=false;
+			bool checkflag=false;
 			object outValue=null;
 
             StringBuilder sb = new StringBuilder(lDom.InnerXml);
@@ -135,7 +135,7 @@ namespace renrato.Components.GR
                 strEditMode = ((XmlElement)node).GetAttribute("editmode");
                if (strEditMode != "1")  //刷新显示流程
                {
-                     checkfalg=!DataTools.IsNoByFlow(Funcno,DBStr ,"repapprino='" + repapprino + "'",  "arepapprih", command);
+                     checkflag=!DataTools.IsNoByFlow(Funcno,DBStr ,"repapprino='" + repapprino + "'",  "arepapprih", command);
                 }
 
                 switch (((XmlElement)node).GetAttribute("editmode"))
@@ -380,8 +380,8 @@ namespace renrato.Components.GR
                 switch (strEditMode)
                 {
                     case "1":
-                        checkfalg=!DataTools.IsNoByFlow(Funcno,DBStr ,"repapprino='" + repapprino + "'",  "arepapprih", command);
-                       if (!checkfalg)
+                        checkflag=!DataTools.IsNoByFlow(Funcno,DBStr ,"repapprino='" + repapprino + "'",  "arepapprih", command);
+                       if (!checkflag)
                         {
                             command.CommandText = "update arepapprih set dook=1 where repapprino='" + repapprino  + "'";
                             command.ExecuteNonQuery();
@@ -399,8 +399,8 @@ namespace renrato.Components.GR
                         }
                         break;
                     case "2":
-                        checkfalg=!DataTools.IsNoByFlow(Funcno,DBStr ,"repapprino='" + repapprino + "'",  "arepapprih", command);
-                        if (!checkfalg)
+                        checkflag=!DataTools.IsNoByFlow(Funcno,DBStr ,"repapprino='" + repapprino + "'",  "arepapprih", command);
+                        if (!checkflag)
                         {
                             command.CommandText = "delete asyalert where funcno='GR_GR_GTPR' and refno='" + repapprino + "';"
                                                 + "update arepapprih set dook=1 where repapprino='" + repapprino  + "'";

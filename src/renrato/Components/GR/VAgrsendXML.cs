@@ -470,39 +470,39 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
             command.CommandText ="select b.monthtran,b.acno,a.ptot,convert(varchar(10),a.dodt,121),a.volno,"+
                 "a.custno,a.curcode,a.otot,a.otax,a.excrate,a.cpno,a.ptax from arepappsendh a left outer join "+
                 "aaccust b on a.custno=b.custno where a.repapposno=@otSendno";
-                DataSet _right = new DataSet();
-                SqlDataAdapter _sqlDA = new SqlDataAdapter(command);
-                _sqlDA.Fill(_right);
+                DataSet resultDS = new DataSet();
+                SqlDataAdapter sqlDA = new SqlDataAdapter(command);
+                sqlDA.Fill(resultDS);
            
-            if (_right.Tables[0].Rows.Count > 0)
+            if (resultDS.Tables[0].Rows.Count > 0)
             {
                 //應收月加工
-                acYN = !Convert.ToBoolean(_right.Tables[0].Rows[0][0]);
-                ptot = Convert.ToDouble(_right.Tables[0].Rows[0][2]);
-                chgDate = Convert.ToDateTime(_right.Tables[0].Rows[0][3]);
-                volNo = Convert.ToString(_right.Tables[0].Rows[0][4]);
-                custno = Convert.ToString(_right.Tables[0].Rows[0][5]);
-                curCode = Convert.ToString(_right.Tables[0].Rows[0][6]);
-                ppsc =Convert.ToDouble(_right.Tables[0].Rows[0][7]);
-                potax =Convert.ToDouble(_right.Tables[0].Rows[0][8]);
-                excrate =Convert.ToDouble(_right.Tables[0].Rows[0][9]);
-                acno= Convert.ToString(_right.Tables[0].Rows[0][1]).Trim();
-                cpNo =Convert.ToString(_right.Tables[0].Rows[0][10]);
-                pptax = Convert.ToDouble(_right.Tables[0].Rows[0][11]);
+                acYN = !Convert.ToBoolean(resultDS.Tables[0].Rows[0][0]);
+                ptot = Convert.ToDouble(resultDS.Tables[0].Rows[0][2]);
+                chgDate = Convert.ToDateTime(resultDS.Tables[0].Rows[0][3]);
+                volNo = Convert.ToString(resultDS.Tables[0].Rows[0][4]);
+                custno = Convert.ToString(resultDS.Tables[0].Rows[0][5]);
+                curCode = Convert.ToString(resultDS.Tables[0].Rows[0][6]);
+                ppsc =Convert.ToDouble(resultDS.Tables[0].Rows[0][7]);
+                potax =Convert.ToDouble(resultDS.Tables[0].Rows[0][8]);
+                excrate =Convert.ToDouble(resultDS.Tables[0].Rows[0][9]);
+                acno= Convert.ToString(resultDS.Tables[0].Rows[0][1]).Trim();
+                cpNo =Convert.ToString(resultDS.Tables[0].Rows[0][10]);
+                pptax = Convert.ToDouble(resultDS.Tables[0].Rows[0][11]);
                 
             }
 
             //代送月加工
             command.CommandText = "select inouttocp,recvouacno,outtaxacno from asycomppara1";
-                _right = new DataSet();
-                _sqlDA = new SqlDataAdapter(command);
-                _sqlDA.Fill(_right);
+                resultDS = new DataSet();
+                sqlDA = new SqlDataAdapter(command);
+                sqlDA.Fill(resultDS);
                
 
-            if (_right.Tables[0].Rows.Count > 0) if (Convert.ToBoolean(_right.Tables[0].Rows[0][0]))
+            if (resultDS.Tables[0].Rows.Count > 0) if (Convert.ToBoolean(resultDS.Tables[0].Rows[0][0]))
                 {
-                    acno = _right.Tables[0].Rows[0][1].ToString().Trim() +acno.Trim() ;
-                    acno2 = _right.Tables[0].Rows[0][2].ToString() ;
+                    acno = resultDS.Tables[0].Rows[0][1].ToString().Trim() +acno.Trim() ;
+                    acno2 = resultDS.Tables[0].Rows[0][2].ToString() ;
                 }
                 else acYN = false;
 
@@ -513,12 +513,12 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
                  "left outer join abaproddocu b on a.partno=b.partno left outer join abaprodtype c "+
                 "on b.mattpno=c.mattpno left outer join aacvend d on a.fmvendno=d.vendno "+
                 "inner join arepappsendh e on a.repapposno=e.repapposno  where a.repapposno=@otSendno";
-                _right = new DataSet();
-                _sqlDA = new SqlDataAdapter(command);
-                _sqlDA.Fill(_right);
+                resultDS = new DataSet();
+                sqlDA = new SqlDataAdapter(command);
+                sqlDA.Fill(resultDS);
                
                             
-                        pData.LoadXml(ConvertXml.NodesToAttributes2(_right));
+                        pData.LoadXml(ConvertXml.NodesToAttributes2(resultDS));
                         mgr = ConvertXml.getNamespaceManager_rsz(pData.NameTable);
                         nl = pData.SelectNodes("//z:row", mgr);
        
@@ -648,7 +648,7 @@ arepappsendi_v a left outer join abaproddocu b on a.partno=b.partno
 
             
 
-            _right.Dispose();
+            resultDS.Dispose();
             return "";
 
         }
